@@ -1,0 +1,68 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+namespace HyperCasual.CrossPromotion
+{
+    public class CrossPromotionAdPlayer : MonoBehaviour
+    {
+        [SerializeField]
+        private Button crossPromotionAdButton;
+
+        [SerializeField]
+        private UIVideoPlayer uiVideoPlayer;
+
+        [SerializeField]
+        private Text adTitle;
+
+        [SerializeField]
+        private CanvasGroup canvasGroup;
+
+        [SerializeField]
+        private bool playOnStart = true;
+
+        /// <summary>
+        /// With playOnStart at its default, playback begins as soon as the component starts.
+        /// </summary>
+        private void Start() {
+            if (playOnStart) {
+                Play();
+            }
+        }
+
+        public void Play()
+        {
+        }
+
+        public void Show() {
+        }
+
+        /// <summary>
+        /// Besides hiding the player, this turns off interaction and raycast blocking, so the
+        /// invisible button cannot take taps or block the UI beneath it.
+        /// </summary>
+        public void Hide() {
+            canvasGroup.alpha = 0f;
+            canvasGroup.interactable = false;
+            canvasGroup.blocksRaycasts = false;
+        }
+
+        IEnumerator GetRequest(string uri)
+        {
+            UnityWebRequest uwr = UnityWebRequest.Get(uri);
+            yield return uwr.SendWebRequest();
+
+            // Only transport failures take this branch. A response with any HTTP status is logged
+            // as received.
+            if (uwr.isNetworkError)
+            {
+                Debug.Log("Error While Sending: " + uwr.error);
+            }
+            else
+            {
+                Debug.Log("Received: " + uwr.downloadHandler.text);
+            }
+        }
+    }
+}

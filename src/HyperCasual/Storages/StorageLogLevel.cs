@@ -1,0 +1,8 @@
+namespace HyperCasual.Storages {
+    public static class StorageLogLevel {
+        /// <summary>
+        /// Info level logs every save and each missing key.
+        /// </summary>
+        public static HyperCasual.Storages.LogLevel LogLevel = HyperCasual.Storages.LogLevel.Info;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Replica;
+using Dralavel;
+
+public class SkinReplica : MonoBehaviour
+{
+}

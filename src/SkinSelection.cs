@@ -1,0 +1,7 @@
+using UnityEngine;
+using Dralavel;
+
+public class SkinSelection : MonoBehaviour
+{
+
+}
