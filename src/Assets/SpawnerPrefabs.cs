@@ -12,6 +12,7 @@ using UnityEngine;
 static class SpawnerPrefabs
 {
     const float Width = 4f, Length = 100f, Radius = 25f, Lane = 20f;
+    static readonly Vector3 Across = new Vector3(Length, 0.5f, Width);
 
     [Asset("SpawnerTable")]
     static SpawnerTable Table()
@@ -254,8 +255,6 @@ static class SpawnerPrefabs
         return way.Set("waterModel", water.AddComponent<WaterModel>()).Set("splashEffect", Effect<BaseEffect>("Splash", way));
     }
 
-    static readonly Vector3 Across = new Vector3(Length, 0.5f, Width);
-
     /// <summary>A road at the given height: cars rest on its surface.</summary>
     static T SideRoad<T>(string name, Vector3 size, float height = 0f, Component parent = null, Vector3 pos = default, float yaw = 0f) where T : SideRoad
     {
@@ -277,9 +276,9 @@ static class SpawnerPrefabs
     static T SideRoundabout<T>(string name, float height) where T : SideRoundabout
     {
         var side = Map<T>(name);
-        var start = Child(side, "StartObstacle", Vector3.zero);
-        var end = Child(side, "EndObstacle", Vector3.zero);
-        return side.Set("startObstacleTrans", start.transform).Set("endObstacleTrans", end.transform)
+        var start = Child(side, "StartObstacle", Vector3.zero).transform;
+        var end = Child(side, "EndObstacle", Vector3.zero).transform;
+        return side.Set("startObstacleTrans", start).Set("endObstacleTrans", end)
             .Set("obstaclePosTrans", Child(start, "ObstaclePos", new Vector3(0f, height, Radius + 12f), 180f).transform)
             .Set("startObstacleTurnaroundPoint", ObstacleTurnaround(start, new Vector3(0f, height, Radius + 2f), true))
             .Set("endObstacleTurnaroundPoint", ObstacleTurnaround(end, new Vector3(0f, height, Radius + 7f), false))
@@ -300,7 +299,7 @@ static class SpawnerPrefabs
     /// <summary>Six tree models of different sizes (GroundManager shows tree 0 to 5).</summary>
     static Component Tree()
     {
-        var tree = Map<Tree>("Tree").Set("initScale", Vector3.one);
+        var tree = Map<Tree>("Tree");
         var sizes = new[] { new Vector3(1f, 1f, 1f), new Vector3(1.2f, 2f, 1.2f), new Vector3(1.5f, 3f, 1.5f), new Vector3(2f, 2f, 2f), new Vector3(1f, 1.5f, 1f), new Vector3(2.5f, 4f, 2.5f) };
         return tree.Set("treeList", sizes.Select((size, i) =>
         {
