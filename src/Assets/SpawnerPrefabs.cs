@@ -212,12 +212,15 @@ static class SpawnerPrefabs
         return go.AddComponent<ObstacleTurnaroundPoint>().Set("isStart", isStart);
     }
 
-    /// <summary>The bridge turns about the floor's centre; its road reaches 8 ahead, over the river floor.</summary>
+    /// <summary>
+    /// The bridge turns about the floor's front edge and reaches over the river floor, also when it is
+    /// turned back and moved 0.65 widths on past the river; it lies on the Floor layer.
+    /// </summary>
     static Component MovableBridge()
     {
         var floor = Floor<MovableBridge>("MovableBridge", SideType.River);
-        var bridge = Map<MapObject>("Bridge", floor, Vector3.zero);
-        Box(bridge.gameObject, new Vector3(Width, 0.5f, 8f), new Vector3(0f, -0.25f, 4f), false, "Floor");
+        var bridge = Map<MapObject>("Bridge", floor, Vector3.forward * Width * 0.5f);
+        Box(bridge.gameObject, new Vector3(Width, 0.5f, Width * 1.65f), new Vector3(0f, -0.25f, Width * 0.825f), false, "Floor");
         bridge.tag = "Floor";
         return floor.Set("bridge", bridge).Set("bridgePartsList", new Renderer[] { bridge.gameObject.AddComponent<MeshRenderer>() });
     }
@@ -329,12 +332,15 @@ static class SpawnerPrefabs
     /// <summary>The train sound is the one the crossing alarm plays: Train.Stop stops it by name.</summary>
     static Component Train() => Vehicle<Train>("Train", 60, new Vector3(1.8f, 2.5f, 24f)).Set("trainSound", Clip("Train")).Set("hornSound", Clip("Horn"));
 
-    /// <summary>The dash board rides on the car, wider than it across its path so the car meets it first.</summary>
+    /// <summary>
+    /// The dash board rides on the car and reaches past it, so the car meets the board first: more
+    /// than 4 along the car's way from the board's centre it is a side hit (DashBoard.IsFront).
+    /// </summary>
     static Component DashCar()
     {
         var car = Vehicle<DashCar>("DashCar", 12, new Vector3(1.2f, 1f, 3f));
         var board = Child(car, "DashBoard", Vector3.zero);
-        Box(board, new Vector3(5f, 2f, 3.4f), Vector3.up, true);
+        Box(board, new Vector3(3.4f, 2f, 10f), Vector3.up, true);
         board.AddComponent<DashBoard>().Set("dashBoradList", new Renderer[0]).myObstacle = car;
         return car;
     }
