@@ -110,8 +110,15 @@ static class SpawnerPrefabs
         return go.AddComponent<T>().Set("movementCurve", curve).Set("scaleCurve", curve).Set("rotationCurve", curve);
     }
 
-    static T Effect<T>(string name, Component parent = null) where T : BaseEffect =>
-        (parent == null ? new GameObject(name) : Child(parent, name, Vector3.zero)).AddComponent<T>();
+    /// <summary>A one-shot particle effect of 1 second (BaseEffect.Play(onFinish) waits for its end).</summary>
+    static T Effect<T>(string name, Component parent = null) where T : BaseEffect
+    {
+        var effect = (parent == null ? new GameObject(name) : Child(parent, name, Vector3.zero)).AddComponent<T>();
+        var main = effect.GetComponent<ParticleSystem>().main;
+        main.loop = false;
+        main.duration = 1f;
+        return effect;
+    }
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
