@@ -84,6 +84,23 @@ namespace UnityEngine
                 }
         }
 
+        /// <summary>Gives each empty serialized field of a class, list or array type a new value, as Unity's serializer does.</summary>
+        internal static void Fill(object target, int depth = 0)
+        {
+            for (var type = target.GetType(); depth < 7 && type != null && type.Assembly != engine; type = type.BaseType)
+                foreach (var f in type.GetFields(Engine.Flags | BindingFlags.DeclaredOnly))
+                {
+                    var t = f.FieldType;
+                    if (f.GetValue(target) != null || f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                        || !Serializable(t) || typeof(Object).IsAssignableFrom(t) || t == typeof(string) || t.IsValueType || t.IsAbstract) continue;
+                    if (t.IsArray) { f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0)); continue; }
+                    if (t.GetConstructor(Type.EmptyTypes) == null) continue;
+                    var value = Activator.CreateInstance(t);
+                    if (!t.IsGenericType) Fill(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+        }
+
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;

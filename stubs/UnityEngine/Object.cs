@@ -69,6 +69,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.Fill(so);
             Engine.Invoke(so, "Awake");
             Engine.Invoke(so, "OnEnable");
             return so;
@@ -133,6 +134,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
+            Cloner.Fill(c);
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;
