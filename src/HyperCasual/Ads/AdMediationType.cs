@@ -1,0 +1,8 @@
+namespace HyperCasual.Ads
+{
+    public enum AdMediationType
+    {
+        MopubWaterfall,
+        ApplovinMax,
+    }
+}

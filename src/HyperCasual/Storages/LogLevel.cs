@@ -1,0 +1,9 @@
+namespace HyperCasual.Storages {
+    /// <summary>
+    /// Info logs every save and each missing key; Warning logs only failures.
+    /// </summary>
+    public enum LogLevel {
+        Info,
+        Warning,
+    }
+}
