@@ -11,7 +11,7 @@ namespace HyperCasual.Analytics
         int ParameterCount { get; }
         string[] ParameterNames { get; }
         Type[] ParameterTypes { get; }
-        int MainParamIndex { get; set; }
+        int MainParamIndex { get; }
     }
 
     /// <summary>
