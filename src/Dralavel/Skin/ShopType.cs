@@ -1,0 +1,10 @@
+namespace Dralavel.Skin
+{
+    /// <summary>
+    /// Shop of a ShopTable and its tab; the value is the tab number.
+    /// </summary>
+    public enum ShopType
+    {
+        Skin,
+    }
+}
