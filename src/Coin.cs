@@ -70,8 +70,8 @@ public class Coin : MapObject {
             return;
         }
 
-        // Coins are not collected while the player is in the BackSaid state.
-        if(((ThisGameManager)GameManager.Instance).Player.MyState == ThisPlayer.State.BackSaid) {
+        // Coins are not collected while the player is not operational (e.g. after a crash).
+        if(((ThisGameManager)GameManager.Instance).Player.MyState == ActorState.State.Ignore) {
             return;
         }
 

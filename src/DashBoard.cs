@@ -36,7 +36,7 @@ public class DashBoard : MonoBehaviour
         if (!coll.CompareTag("Player")) return;
 
         var player = ((ThisGameManager)Dralavel.SingletonMonoBehaviour<Dralavel.GameManager>.Instance).Player;
-        if (player.MyState == PlayerProvider.State.DEAD) return;
+        if (player.MyState == Dralavel.ActorState.State.Ignore) return;
 
         var isFront = IsFront(coll.transform.position);
 

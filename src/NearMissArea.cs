@@ -11,7 +11,7 @@ public class NearMissArea : MonoBehaviour
     void OnTriggerEnter(Collider coll)
     {
         if (!coll.CompareTag("Obstacle")) return;
-        if (playerProvider.MyState == PlayerProvider.State.DEAD) return;
+        if (playerProvider.MyState == ActorState.State.Ignore) return;
 
         var addScore = LevelManager.Instance.CurrentAddScore;
         var vec = coll.transform.position;

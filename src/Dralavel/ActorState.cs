@@ -10,6 +10,11 @@ namespace Dralavel
         public enum State
         {
             Ignore,
+            // The player's callers name the not-operational state (before Activate, after a crash,
+            // and on a continue until the touch is released) by these names too.
+            Idle = Ignore,
+            Invalid = Ignore,
+            Continue = Ignore,
             Operational,
             Goal
         }
