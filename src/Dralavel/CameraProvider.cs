@@ -9,7 +9,7 @@ namespace Dralavel
 	[RequireComponent(typeof(Camera))]
 	public class CameraProvider : SingletonMonoBehaviour<CameraProvider>
 	{
-        public TargetTracker Tracker
+        public TargetTrackingCamera Tracker
         { get; private set; }
 
         CameraAction action;
@@ -114,7 +114,7 @@ namespace Dralavel
             Tracker.UpdateIsTrack(isTrack);
         }
 
-        public void UpdateTracker(TargetTracker newTracker)
+        public void UpdateTracker(TargetTrackingCamera newTracker)
         {
             Tracker = newTracker;
         }
