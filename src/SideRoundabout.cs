@@ -155,7 +155,7 @@ public class SideRoundabout : BaseSide
     {
         // Waits until the side is active, then one more frame, so the overlap test sees obstacles
         // already placed.
-        while (isActive == false)
+        while (gameObject.activeSelf == false)
         {
             yield return null;
         }
