@@ -85,6 +85,6 @@ public class KagayakiEffect : uGUIParts
             DoCoroutine(
                 duration,
                 curve,
-                UpdateKagayaki));
+                UpdateKagayaki, null));
     }
 }
