@@ -293,7 +293,7 @@ public class PlayerMover : ActorMover
         if (isBraking)
         {
             isBraking = false;
-            provider.OnEndBrake();
+            provider.OnEndBrake(true);
         }
     }
 
@@ -582,7 +582,7 @@ public class PlayerMover : ActorMover
                 timer = 0;
 
                 isBraking = false;
-                provider.OnEndBrake();
+                provider.OnEndBrake(true);
 
                 TotalAxcelCount += 1;
                 break;
