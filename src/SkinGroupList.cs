@@ -73,7 +73,7 @@ public class SkinGroupList : MonoBehaviour
         }
 
         // スナップ待機
-        scrollSnap.InitPages(groupNum);
+        scrollSnap.InitPages(groupNum, 1);
         scrollSnap.OnFinishSnap += OnFinishSnap;
         scrollSnap.OnStartDrag += OnStartDrag;
 
@@ -100,7 +100,7 @@ public class SkinGroupList : MonoBehaviour
 
         var skinData = SkinDataManager.Instance.CurrentSkinData;
 
-        scrollSnap.SetPagePosition( GroupType2Index(skinData.groupType) );
+        scrollSnap.SetPagePosition( GroupType2Index(skinData.groupType), 0 );
 
         //下にあるタブ
         tabDot.UpdateState( GroupType2Index( skinData.groupType) ); 
