@@ -141,7 +141,7 @@ public class ThisStageManager : StageManager
             floorLength = 25;
         }
 
-        LevelTable table = new LevelTable();
+        LevelTable table = ScriptableObject.CreateInstance<LevelTable>();
         table.floorList = new List<LevelTable.Floor>();
 
         //乱雑にフロアを設置する
@@ -170,16 +170,16 @@ public class ThisStageManager : StageManager
             switch (lineId)
             {
                 case 0:
-                    table.floorList.Add(new LevelTable.Floor(LineType.Building));
+                    table.floorList.Add(new LevelTable.Floor(LineType.Building, 0));
                     break;
                 case 1:
-                    table.floorList.Add(new LevelTable.Floor(LineType.Signal));
+                    table.floorList.Add(new LevelTable.Floor(LineType.Signal, 0));
                     break;
                 case 2:
-                    table.floorList.Add(new LevelTable.Floor(LineType.Train));
+                    table.floorList.Add(new LevelTable.Floor(LineType.Train, 0));
                     break;
                 default:
-                    table.floorList.Add(new LevelTable.Floor(LineType.Road));
+                    table.floorList.Add(new LevelTable.Floor(LineType.Road, 0));
                     break;
             }
         }
