@@ -181,7 +181,7 @@ public class PlayerEffect : ActorEffect {
     {
         var praise = ((Component)(ObjectPutter.Instance.PutObject(SpawnerType.PraiseEffect))).GetComponent<BaseEffect>();
         // The praise effect spawns 4 units in front of the car.
-        praise.PlayEffect(transform.position + transform.forward * 4f, 0);
+        praise.PlayEffect(transform.position + transform.forward * 4f);
     }
     public void OnAxcel()
     {
