@@ -142,7 +142,7 @@ public class PlayerState : ActorState
     IEnumerator GoalActionAfterGoal()
     {
         yield return new WaitForSeconds(5);
-        Deactivate();
+        Deactivate(null, 0f);
     }
 
     /// <summary>
