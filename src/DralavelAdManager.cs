@@ -2,7 +2,7 @@ using UnityEngine;
 using HyperCasual.Ads;
 using HyperCasual.Conditions;
 using HyperCasual;
-using HyperCasual.Calculator;
+using static HyperCasual.Calculator;
 using Dralavel;
 
 public class DralavelAdManager : SingletonMonoBehaviour<DralavelAdManager>

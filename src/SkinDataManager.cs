@@ -3,6 +3,7 @@ using UnityEngine;
 using Dralavel;
 using HyperCasual;
 using HyperCasual.IOUtility;
+using PlayerPrefs = HyperCasual.IOUtility.PlayerPrefs;
 using HyperCasual.User;
 
 /// <summary>

@@ -4,6 +4,7 @@ using Dralavel;
 using HyperCasual;
 using HyperCasual.StageSystem;
 using HyperCasual.IOUtility;
+using IOUtility = HyperCasual.IOUtility;
 using HyperCasual.RemoteConfig;
 
 /// <summary>
