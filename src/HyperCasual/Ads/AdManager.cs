@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Dralavel;
 using HyperCasual.Analytics;
 using HyperCasual.Conditions;
 using HyperCasual.Consent;

@@ -1,3 +1,4 @@
+using Dralavel;
 using Firebase.InstanceId;
 using Firebase.RemoteConfig;
 using System;

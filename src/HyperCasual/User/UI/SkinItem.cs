@@ -1,3 +1,4 @@
+using Dralavel;
 using HyperCasual.User;
 using HyperCasual.UI;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using Dralavel;
 using HyperCasual.RemoteConfig;
 using HyperCasual.UI;
 using System.Collections.Generic;
