@@ -25,7 +25,7 @@ namespace UnityEngine.Networking
             isNetworkError = true;
             error = "Cannot connect to destination host";
             Debug.Log("[Web] GET " + url + ": " + error);
-            return null;
+            return new AsyncOperation();
         }
     }
 }
