@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using Dralavel;
 using HyperCasual.User;
 
@@ -50,8 +49,7 @@ static class Skins
         body.transform.SetParent(car.transform, false);
         body.AddComponent<MeshRenderer>().sharedMaterial = new Material { color = color };
         var skin = GarageParts.Curves(special ? car.AddComponent<SpecialCarSkin>() : car.AddComponent<CarSkin>())
-            .Set("themaColor", new Gradient { colorKeys = new[] { new GradientColorKey(color, 0f), new GradientColorKey(color, 1f) } })
-            .Set("onActivateAction", new UnityEvent()).Set("onDeactivateAction", new UnityEvent()).Set("onReactivateAction", new UnityEvent());
+            .Set("themaColor", new Gradient { colorKeys = new[] { new GradientColorKey(color, 0f), new GradientColorKey(color, 1f) } });
         if (special) skin.Set("boostEffect", Boost(car.transform));
         return car;
     }
