@@ -14,14 +14,16 @@ public static class ShopPanel
 {
     public static GameObject Build(Transform canvas)
     {
-        // The garage is made before the panel: Garage.Awake prepares it and hides it, so the panel's Awake does not
-        // gather its parts (a Panel deactivates the parts it gathers, and ShopPanel.Activate shows only the garage).
+        // Objects wake in the order they are made. The garage's parts come first, as Garage.Awake prepares them;
+        // then the garage, which hides itself there; then the panel, whose Awake so gathers none of the garage's
+        // parts (a Panel deactivates the parts it gathers, and ShopPanel.Activate shows only the garage).
         var showRoom = BuildShowRoom();
         var garagePanel = BuildGaragePanel(showRoom);
+        var coinShop = BuildCoinShop();
         var garage = Ui("Garage", null).AddComponent<Garage>().Set("garagePanel", garagePanel).Set("showRoom", showRoom);
         garagePanel.transform.SetParent(garage.transform, false);
         showRoom.transform.SetParent(garage.transform, false);
-        BuildCoinShop().transform.SetParent(garage.transform, false);
+        coinShop.transform.SetParent(garage.transform, false);
 
         var panel = Ui("ShopPanel", canvas).AddComponent<Dralavel.Skin.ShopPanel>();
         panel.panelType = PanelType.Shop;
@@ -65,13 +67,12 @@ public static class ShopPanel
 
         var skinList = Ui("SkinList", ui).AddComponent<SkinList>();
         var list = skinList.transform;
-        // Pages side by side in the content, one view wide each; ScrollSnap pages only across.
+        // A page per group side by side in the content, one view wide each; ScrollSnap pages only across.
         var pages = Ui("SkinPages", list).AddComponent<ScrollSnap>();
         pages.vertical = false;
         var groupList = Ui("SkinGroupList", pages.transform).AddComponent<SkinGroupList>();
-        int groupCount = SkinTables.Length;
         ((RectTransform)pages.transform).sizeDelta = new Vector2(1080f, 800f);
-        ((RectTransform)groupList.transform).sizeDelta = new Vector2(1080f * groupCount, 800f);
+        ((RectTransform)groupList.transform).sizeDelta = new Vector2(1080f * System.Enum.GetValues(typeof(GroupType)).Length, 800f);
         pages.content = (RectTransform)groupList.transform;
 
         // The Special page holds items placed in the scene, one per skin of its table; SkinGroupList shows it.
@@ -99,10 +100,7 @@ public static class ShopPanel
             .Set("unlockRandomButton", unlockButton).Set("coinEffect", coinEffect);
     }
 
-    /// <summary>The garage's skin tables in page order, as SkinDataManager holds them.</summary>
-    public static readonly string[] SkinTables = { "Tables/SkinTable", "Tables/SkinTable2", "Tables/SkinTable3", "Tables/SkinTable4", "Tables/SpecialSkinTable" };
-
-    /// <summary>The coin shop: one shop and tab per shop table, a purchase dialog and a warning.</summary>
+    /// <summary>The coin shop: the skin shop with its tab and items, the purchase dialog and the warning.</summary>
     static ShopManager BuildCoinShop()
     {
         var manager = Ui("CoinShop", null).AddComponent<ShopManager>();
@@ -126,7 +124,7 @@ public static class ShopPanel
             .Set("priceText", Parts<TextParts>("Price", coinType.transform)).Set("gauge", gauge)
             .Set("coinType", coinType.transform).Set("achievementType", achievementType.transform);
         Button<ButtonParts>("PurchaseButton", coinType.transform, dialog.OnTapPurchaseButton);
-        Button<ButtonParts>("CancelButton", dialog.transform, manager.OnTapCancel);
+        Button<ButtonParts>("PurchaseCancelButton", dialog.transform, manager.OnTapCancel);
 
         var warning = Ui("WarningDialog", manager.transform).AddComponent<Dialog>();
         warning.Set("messageText", Parts<TextParts>("Message", warning.transform));
