@@ -62,12 +62,13 @@ namespace UnityEngine
 
         internal static bool BuildingAsset => assetDepth > 0;
 
-        /// <summary>Starts the game as a fresh launch: every object goes, the scene is built anew. The
-        /// [RuntimeInitializeOnLoadMethod] methods run once per process, around the first load.</summary>
+        /// <summary>Loads the scene at once, as the app's launch does; a later call loads it again within the same
+        /// app's lifetime (objects kept across loads stay). The [RuntimeInitializeOnLoadMethod] methods run once per
+        /// process, around the first load.</summary>
         public static void Start(Assembly game, string scene = "Main")
         {
             if (!assemblies.Contains(game)) assemblies.Add(game);
-            foreach (var go in objects.ToArray()) if (go.transform.parent == null && !go.isAsset) DestroyNow(go);
+            foreach (var go in objects.ToArray()) if (go.transform.parent == null && !go.isAsset && !go.keepOnLoad) DestroyNow(go);
             doomed.Clear();
             sceneToLoad = null;
             Time.timeScale = 1f;
