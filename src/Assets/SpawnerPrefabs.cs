@@ -103,12 +103,8 @@ static class SpawnerPrefabs
     }
 
     /// <summary>A map object with linear tween curves (MapObject's tweens evaluate them).</summary>
-    static T Map<T>(string name, Component parent = null, Vector3 pos = default, float yaw = 0f) where T : MapObject
-    {
-        var go = parent == null ? new GameObject(name) : Child(parent, name, pos, yaw);
-        var curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        return go.AddComponent<T>().Set("movementCurve", curve).Set("scaleCurve", curve).Set("rotationCurve", curve);
-    }
+    static T Map<T>(string name, Component parent = null, Vector3 pos = default, float yaw = 0f) where T : MapObject =>
+        GarageParts.Curves((parent == null ? new GameObject(name) : Child(parent, name, pos, yaw)).AddComponent<T>());
 
     /// <summary>A one-shot particle effect of 1 second (BaseEffect.Play(onFinish) waits for its end).</summary>
     static T Effect<T>(string name, Component parent = null) where T : BaseEffect
@@ -232,12 +228,13 @@ static class SpawnerPrefabs
         return floor.Set("bridge", bridge).Set("bridgePartsList", new Renderer[] { bridge.gameObject.AddComponent<MeshRenderer>() });
     }
 
+    /// <summary>The gate's trigger is scaled to the road by Goal.Place; it reaches high enough to catch a car in the air.</summary>
     static Component Goal()
     {
         var goal = Map<Goal>("Goal");
         Slab(goal, "Floor", Vector3.zero, new Vector3(Width, 0.5f, Width), "Floor");
         var gate = Child(goal, "Gate", Vector3.zero);
-        Box(gate, new Vector3(10f, 4f, 4f), Vector3.up * 2f, true);
+        Box(gate, new Vector3(10f, 20f, 4f), Vector3.up * 10f, true);
         gate.AddComponent<GoalModel>();
         Child(goal, "PaperSpawner", Vector3.zero).AddComponent<Spawner>().Set("prefab", Effect<BaseEffect>("Paper").gameObject);
         return goal;
@@ -348,7 +345,7 @@ static class SpawnerPrefabs
         var car = Vehicle<DashCar>("DashCar", 12, new Vector3(1.2f, 1f, 3f));
         var board = Child(car, "DashBoard", Vector3.zero);
         Box(board, new Vector3(3.4f, 2f, 10f), Vector3.up, true);
-        board.AddComponent<DashBoard>().Set("dashBoradList", new Renderer[0]).myObstacle = car;
+        board.AddComponent<DashBoard>().myObstacle = car;
         return car;
     }
 
@@ -371,11 +368,8 @@ static class SpawnerPrefabs
     static Component Praise()
     {
         var praise = Tracking<PraiseEffect>("PraiseEffect");
-        var phrase = new GameObject("Phrase").AddComponent<TextParts>();
-        phrase.transform.SetParent(praise.transform, false);
+        var phrase = GarageParts.Parts<TextParts>("Phrase", praise.transform);
         phrase.GetComponent<UnityEngine.UI.Text>().text = "PERFECT!";
-        var curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        phrase.Set("languageKey", "").Set("movementCurve", curve).Set("scaleCurve", curve).Set("rotationCurve", curve).Set("textColorCurve", curve);
         return praise.Set("phraseText", phrase).Set("billboard", phrase.gameObject.AddComponent<Billboard>());
     }
 
