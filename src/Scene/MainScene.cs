@@ -74,7 +74,7 @@ public static class MainScene
         title.Set("crossPromotion", crossPromotion.GetComponent<CrossPromotionAdPlayer>()).Set("window", window);
 
         var noAds = Ui<AdsButton>("NoAds", title.transform);
-        var noAdsButton = Obj("NoAdsButton", noAds.transform, typeof(PurchaseButton)).GetComponent<PurchaseButton>();
+        var noAdsButton = Obj("NoAdsButton", noAds.transform, typeof(Image), typeof(PurchaseButton)).GetComponent<PurchaseButton>();
         var noAdsIcon = Ui<ImageParts>("NoAdsIcon", noAdsButton.transform);
         noAdsButton.Set("unityProductId", "trafficrun-noads");
         noAdsButton.onPurchaseComplete.AddListener(p => noAds.OnPurchaseComplete());
@@ -82,7 +82,7 @@ public static class MainScene
         noAds.Set("button", noAdsIcon).Set("noAdsPurchaseButton", noAdsButton);
         var restore = Ui<RestoreIAPButton>("Restore", title.transform);
         restore.Set("icon", Ui<ImageParts>("RestoreIcon", restore.transform)).Set("activeColor", Color.white).Set("deactiveColor", Color.gray)
-            .Set("restoreButton", Obj("RestoreButton", restore.transform, typeof(RestoreButton)));
+            .Set("restoreButton", Obj("RestoreButton", restore.transform, typeof(Image), typeof(RestoreButton)));
 
         // Game
         var game = Ui<Panel>("GamePanel", canvas);
@@ -170,9 +170,9 @@ public static class MainScene
         var barrier = Obj("BarrierEffect", null, typeof(SphereCollider), typeof(BarrierEffect));
         barrier.GetComponent<SphereCollider>().isTrigger = true;
         barrier.GetComponent<SphereCollider>().radius = 2f;
-        go.GetComponent<PlayerEffect>().Set("explodeEffect", Effect<ExplodeCircleEffect>("ExplodeEffect", go.transform))
-            .Set("barrierEffect", barrier.GetComponent<BarrierEffect>()).Set("crashEffect", Effect<CrashEffect>("CrashEffect", go.transform))
-            .Set("onAxcelEffect", Effect<BaseEffect>("BoostEffect", go.transform))
+        go.GetComponent<PlayerEffect>().Set("explodeEffect", Effect<ExplodeCircleEffect>("ExplodeEffect", go.transform, false))
+            .Set("barrierEffect", barrier.GetComponent<BarrierEffect>()).Set("crashEffect", Effect<CrashEffect>("CrashEffect", go.transform, false))
+            .Set("onAxcelEffect", Effect<BaseEffect>("BoostEffect", go.transform, false))
             .Set("impactSound", new AudioClip { name = "Impact" }).Set("brakeSound", new AudioClip { name = "Brake" })
             .Set("crashSound", new AudioClip { name = "Crash" }).Set("goalSound", new AudioClip { name = "Goal" })
             .Set("frontlight", Obj("FrontLight", go.transform, typeof(Light)).GetComponent<Light>());
@@ -266,7 +266,15 @@ public static class MainScene
             .Set("leftTrace", Obj("LeftTrace", trace.transform, typeof(TireTrace)).GetComponent<TireTrace>());
     }
 
-    static T Effect<T>(string name, Transform parent) where T : BaseEffect => Obj(name, parent, typeof(T)).GetComponent<T>();
+    /// <summary>An effect on its particle system; a one-shot one plays for a second.</summary>
+    static T Effect<T>(string name, Transform parent, bool loop = true) where T : BaseEffect
+    {
+        var effect = Obj(name, parent, typeof(T)).GetComponent<T>();
+        var main = effect.GetComponent<ParticleSystem>().main;
+        main.loop = loop;
+        main.duration = 1f;
+        return effect;
+    }
 
     /// <summary>A button: the part that takes the tap, its image (which the press moves) and its label.</summary>
     static T Button<T>(string name, Transform parent, string key) where T : ButtonParts =>
