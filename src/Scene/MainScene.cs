@@ -214,14 +214,7 @@ public static class MainScene
 
     static void BuildManagers(PlayerProvider player, Transform canvas, Terrain terrain, SkinList skinList)
     {
-        var environment = ScriptableObject.CreateInstance<Environment>();
-        environment.playerRoadMat = new Material(); environment.treeMat = new Material(); environment.grassMat = new Material();
-        environment.additionalLineMat = new Material(); environment.sideRoadMat = new Material(); environment.groundColorMat = new Material();
-        environment.groundColorMat2 = new Material(); environment.deepGroundMat = new Material();
-        environment.color = new Color(0.55f, 0.8f, 0.45f);
-        environment.Set("levelGaugeColor", new Color(1f, 0.75f, 0.2f)).Set("levelGaugeTextColor", Color.white)
-            .Set("obstacleHeadLightColor", new Color(1f, 1f, 0.8f)).Set("obstacleBackLightColor", Color.red);
-        Manager<EnvironmentManager>().Set("environmentList", new[] { environment });
+        Manager<EnvironmentManager>().Set("environmentList", new[] { Resources.Load<Environment>("Environments/Default") });
         Manager<Config>();
         Manager<TimeController>();
         Manager<SoundManager>();
@@ -240,6 +233,20 @@ public static class MainScene
             .GetComponent<StageCreater>().Set("playerProvider", player);
         Manager<ThisGameManager>().Set("playerProvider", player).Set("terrain", terrain)
             .Set("loadingWindow", canvas.Find("LoadingWindow").gameObject).Set("skinList", skinList);
+    }
+
+    /// <summary>The one look of the world: plain materials and colours, empty truck and signal models.</summary>
+    [Asset("Environments/Default")]
+    static Environment DefaultEnvironment()
+    {
+        var environment = ScriptableObject.CreateInstance<Environment>();
+        environment.playerRoadMat = new Material(); environment.treeMat = new Material(); environment.grassMat = new Material();
+        environment.additionalLineMat = new Material(); environment.sideRoadMat = new Material(); environment.groundColorMat = new Material();
+        environment.groundColorMat2 = new Material(); environment.deepGroundMat = new Material();
+        environment.color = new Color(0.55f, 0.8f, 0.45f);
+        return environment.Set("levelGaugeColor", new Color(1f, 0.75f, 0.2f)).Set("levelGaugeTextColor", Color.white)
+            .Set("obstacleHeadLightColor", new Color(1f, 1f, 0.8f)).Set("obstacleBackLightColor", Color.red)
+            .Set("truckModel", new GameObject("TruckModel")).Set("trafficSignalModel", new GameObject("TrafficSignalModel"));
     }
 
     static T Manager<T>() where T : Component => Obj(typeof(T).Name, null, typeof(T)).GetComponent<T>();
