@@ -22,7 +22,7 @@ public static class MainScene
     {
         roots.Clear();
         var player = BuildPlayer();
-        var canvas = BuildCanvas(out var skinList);
+        var canvas = BuildCanvas(player, out var skinList);
         var terrain = BuildWorld(player);
         BuildManagers(player, canvas, terrain, skinList);
         foreach (var root in roots) Serialize(root);
@@ -30,7 +30,7 @@ public static class MainScene
 
     // The canvas with the event system and the panels. Panels come before the managers, so their
     // Start (which hides them) runs before ThisGameManager's shows the title.
-    static Transform BuildCanvas(out SkinList skinList)
+    static Transform BuildCanvas(PlayerProvider player, out SkinList skinList)
     {
         Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
         var canvas = Obj("MainCanvas", null, typeof(RectTransform), typeof(Canvas), typeof(DralavelCanvas), typeof(PanelSwitcher)).transform;
@@ -134,6 +134,7 @@ public static class MainScene
         // skinList = shop.GetComponentInChildren<SkinList>(true);
         // skinButton.Set("garagePanel", shop.GetComponentInChildren<GaragePanel>(true));
         // transSkin.Set("unlockRundomButton", shop.GetComponentInChildren<UnlockRandomButton>(true));
+        // shop.GetComponentInChildren<SkinShop>(true).Set("playerModel", player.GetComponent<PlayerModel>());
 
         // NewSkinNotify
         var notify = Ui<Dralavel.Skin.NewSkinNotifyPanel>("NewSkinNotifyPanel", canvas);
@@ -318,8 +319,8 @@ public static class MainScene
         return go;
     }
 
-    /// <summary>What Unity's serializer gives the fields left unset: empty strings, lists and curves,
-    /// new serializable class values (a reference to an object stays missing).</summary>
+    /// <summary>The values the inspector shows for the fields left unset here: empty strings, and an
+    /// ease-in-out curve wherever a curve has no keys (the engine gives empty lists, events and curves).</summary>
     internal static void Serialize(GameObject root)
     {
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(c, 0);
@@ -331,22 +332,11 @@ public static class MainScene
             foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                var t = f.FieldType;
                 var value = f.GetValue(target);
-                if (value == null)
-                {
-                    if (t == typeof(string)) value = "";
-                    else if (t == typeof(AnimationCurve)) value = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-                    else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
-                    else if (t.IsClass && !t.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                        && (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || t.IsSerializable && t.Namespace?.StartsWith("System") != true
-                            || t.Assembly == typeof(UnityEngine.Object).Assembly) && t.GetConstructor(Type.EmptyTypes) != null)
-                        value = Activator.CreateInstance(t);
-                    else continue;
-                    f.SetValue(target, value);
-                }
-                if (depth < 7 && t.IsClass && t.IsSerializable && t.Assembly != typeof(UnityEngine.Object).Assembly && !(value is IEnumerable))
-                    Fill(value, depth + 1);
+                if (value == null && f.FieldType == typeof(string)) f.SetValue(target, "");
+                else if (value is AnimationCurve curve && curve.length == 0) f.SetValue(target, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+                else if (depth < 7 && value != null && f.FieldType.IsClass && f.FieldType.IsSerializable && !(value is IEnumerable)
+                    && f.FieldType.Assembly != typeof(UnityEngine.Object).Assembly) Fill(value, depth + 1);
             }
     }
 }
