@@ -34,6 +34,7 @@ public static class MainScene
     {
         Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
         var canvas = Obj("MainCanvas", null, typeof(RectTransform), typeof(Canvas), typeof(DralavelCanvas), typeof(PanelSwitcher)).transform;
+        Obj("LoadingWindow", canvas, typeof(Image)).SetActive(false);
 
         // Title
         var title = Ui<TitlePanel>("TitlePanel", canvas);
@@ -94,7 +95,6 @@ public static class MainScene
         var holdGauge = Ui<HoldGauge>("HoldGauge", game.transform);
         holdGauge.Set("fillArea", Ui<ImageParts>("HoldGaugeFill", holdGauge.transform));
         Ui<CurrentCoinText>("CoinText", game.transform);
-        Obj("LoadingWindow", canvas, typeof(Image)).SetActive(false);
 
         // Continue
         var cont = Ui<ContinuePanel>("ContinuePanel", canvas);
