@@ -129,12 +129,11 @@ public static class MainScene
 
         // Shop (the garage), then the parts of other panels that point into it
         skinList = null;
-        // TODO: call once src/Scene/ShopPanel.cs lands.
-        // var shop = ShopPanel.Build(canvas);
-        // skinList = shop.GetComponentInChildren<SkinList>(true);
-        // skinButton.Set("garagePanel", shop.GetComponentInChildren<GaragePanel>(true));
-        // transSkin.Set("unlockRundomButton", shop.GetComponentInChildren<UnlockRandomButton>(true));
-        // shop.GetComponentInChildren<SkinShop>(true).Set("playerModel", player.GetComponent<PlayerModel>());
+        var shop = ShopPanel.Build(canvas);
+        skinList = shop.GetComponentInChildren<SkinList>(true);
+        skinButton.Set("garagePanel", shop.GetComponentInChildren<GaragePanel>(true));
+        transSkin.Set("unlockRundomButton", shop.GetComponentInChildren<UnlockRandomButton>(true));
+        shop.GetComponentInChildren<SkinShop>(true).Set("playerModel", player.GetComponent<PlayerModel>());
 
         // NewSkinNotify
         var notify = Ui<Dralavel.Skin.NewSkinNotifyPanel>("NewSkinNotifyPanel", canvas);
