@@ -7,9 +7,9 @@ using UnityEngine;
 /// The stage tables, the tutorial's level table and the enemy table. A stage table's entry i is level
 /// i (entry 0 is set aside; levels with no entry are built at random); above level 142 entries 1 on
 /// are cycled. Floor parameters by line type: Billiards, TrainBilliards, ThreeLine, Horizontal and
-/// Bridge take the angle (1), the lane length (2) and the traffic speed, or for trains the side (3);
-/// the roundabouts take the start and end angles (1, 2) and the traffic speed (3); DashCarRoad takes
-/// the share of dash cars (3); Asterisk the lane length (2).
+/// Bridge take the angle (1) and the lane length (2), Billiards and Bridge the traffic speed (3, none
+/// at 0), TrainBilliards the train's side (3); the roundabouts take the start and end angles (1, 2)
+/// and the traffic speed (3); DashCarRoad the share of dash cars (3); Asterisk the lane length (2).
 /// </summary>
 static class Tables
 {
