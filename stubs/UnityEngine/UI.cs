@@ -139,7 +139,7 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() => systems.Remove(this);
 
         /// <summary>A finger taps the active object of that name: enter, down, up, click and exit, each sent as Unity's
-        /// input module does. False when there is no event system or no such object whose Graphic takes raycasts.</summary>
+        /// input module does; Input sees the touch too. False when there is no event system or no such object whose Graphic takes raycasts.</summary>
         public static bool Tap(string objectName) => Press(objectName, Vector2.zero);
 
         /// <summary>A finger presses the object, moves by delta screen pixels and lifts: past the drag threshold the
@@ -150,6 +150,7 @@ namespace UnityEngine.EventSystems
         {
             var go = current == null ? null : Engine.SceneObjects().FirstOrDefault(g => g.name == objectName && TakesRaycasts(g));
             if (go == null) return false;
+            Input.TouchDown();
             var data = new PointerEventData { position = go.transform.position };
             var path = new List<GameObject>();
             for (var t = go.transform; t != null; t = t.parent) path.Add(t.gameObject);
@@ -169,6 +170,7 @@ namespace UnityEngine.EventSystems
             if (click && press != null && press == Handler<IPointerClickHandler>(go)) Execute<IPointerClickHandler>(press, h => h.OnPointerClick(data));
             if (dragging) Execute<IEndDragHandler>(drag, h => h.OnEndDrag(data));
             foreach (var g in path) Execute<IPointerExitHandler>(g, h => h.OnPointerExit(data));
+            Input.TouchUp();
             return true;
         }
 
