@@ -18,11 +18,12 @@ public class PlayerCollider : MonoBehaviour
     }
 
     /// <summary>
-    /// Prepare must run before Init or any state event, because they all use myCollider.
+    /// Prepare must run before Init or any state event, because they all use myCollider; it runs
+    /// again when the model changes.
     /// </summary>
     public void Prepare()
     {
-        myCollider = GetComponentInChildren<Collider>();
+        myCollider = GetComponent<PlayerModel>().MyModelTrans.GetComponent<Collider>();
     }
 
     public void Init()
