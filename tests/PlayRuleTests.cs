@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dralavel;
+using HyperCasual;
+using HyperCasual.Ads;
+using HyperCasual.Conditions;
+using HyperCasual.User;
+using UnityEngine;
+using Xunit;
+using EncryptedPrefs = HyperCasual.IOUtility.PlayerPrefs;
+
+/// <summary>The rules the play jobs rest on: which floors a level gets, the score per distance, the continue
+/// countdown and the interstitial conditions.</summary>
+public class PlayRuleTests : GameTest
+{
+    static void StartAt(int level)
+    {
+        EncryptedPrefs.SaveEncryptedInt("CurrentLevel", level);
+        Engine.Start(typeof(ThisGameManager).Assembly);
+        Engine.Seconds(1f);
+    }
+
+    static ThisStageManager Stage => (ThisStageManager)StageManager.Instance;
+
+    /// <summary>The level's floors built so far, in order (the lead-in floors and the goal left out).</summary>
+    static List<LevelTable.Floor> BuiltFloors() => Object.FindObjectsOfType<BaseFloor>().Where(f => f.FloorId >= 0 && !(f is Goal))
+        .OrderBy(f => f.TotalFloorId).Select(f => f.MyFloorInfo).ToList();
+
+    static int StageLength()
+    {
+        Stage.UpdateCurrentProgress(0);
+        return Mathf.RoundToInt(1f / Stage.ProgressRate);
+    }
+
+    /// <summary>Level 0 is the tutorial; levels with an entry of that id in stage table A use it; above 142 the entries after the first
+    /// are cycled; other levels are built at random.</summary>
+    [Theory]
+    [InlineData(0, -2), InlineData(3, 3), InlineData(5, 5), InlineData(6, -1), InlineData(142, -1), InlineData(143, 4), InlineData(145, 1)]
+    public void ALevelGetsTheTutorialTheTableOfItsIdTheCycleAbove142OrARandomStage(int level, int entry)
+    {
+        StartAt(level);
+        var built = BuiltFloors();
+        Assert.Equal(10, built.Count);
+        if (entry >= -2 && entry != -1)
+        {
+            var table = entry == -2 ? Resources.Load<LevelTable>("Tables/Tutorial")
+                : Resources.Load<StageTable>("Tables/StageTableA").levelList[entry].levelTable;
+            Assert.Equal(table.floorList.Take(10), built);
+        }
+        else Assert.All(built, f => Assert.Contains(f.lineType, new[] { LineType.Building, LineType.Signal, LineType.Train, LineType.Road }));
+    }
+
+    [Fact]
+    public void AStageTableFindsALevelByIdAndCyclesThroughTheEntriesAfterTheFirst()
+    {
+        var levels = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<LevelTable>()).ToArray();
+        var table = ScriptableObject.CreateInstance<StageTable>();
+        table.levelList = new[] { 0, 7, 3, 9 }.Select((id, i) => new StageTable.StageInfo { id = id, levelTable = levels[i] }).ToList();
+        Assert.Same(levels[2], table.GetTargetLevelTable(3));
+        Assert.Null(table.GetTargetLevelTable(2));
+        Assert.Equal(new[] { levels[1], levels[2], levels[3], levels[1] }, Enumerable.Range(0, 4).Select(table.GetLevelTable));
+    }
+
+    /// <summary>Random stages are 30 floors long up to level 60, 20 up to 80 and 25 above; their floors are Building,
+    /// Signal, Train and Road by the band's weights.</summary>
+    [Theory]
+    [InlineData(10, 30, 13, 10, 7, 20), InlineData(60, 30, 13, 10, 7, 20), InlineData(61, 20, 10, 10, 5, 10), InlineData(80, 20, 10, 10, 5, 10),
+        InlineData(81, 25, 16, 10, 7, 15)]
+    public void RandomStagesHaveTheLengthAndFloorWeightsOfTheirLevelBand(int level, int length, int building, int signal, int train, int road)
+    {
+        StartAt(level);
+        Assert.Equal(length, StageLength());
+        Random.InitState(level);
+        for (int i = 0; i < 200; i++) Stage.CreateStage();
+        var counts = BuiltFloors().GroupBy(f => f.lineType).ToDictionary(g => g.Key, g => g.Count());
+        float total = counts.Values.Sum(), weights = building + signal + train + road;
+        var expected = new Dictionary<LineType, int> { [LineType.Building] = building, [LineType.Signal] = signal, [LineType.Train] = train, [LineType.Road] = road };
+        Assert.Equal(expected.Keys.OrderBy(k => k), counts.Keys.OrderBy(k => k));
+        Assert.All(expected, e => Assert.InRange(counts[e.Key] / total, e.Value / weights - 0.04f, e.Value / weights + 0.04f));
+    }
+
+    /// <summary>Every two whole units driven add the shown level, capped at 999.</summary>
+    [Theory]
+    [InlineData(1, 2), InlineData(998, 999), InlineData(2003, 999)]
+    public void DrivingScoresTheShownLevelPerTwoUnits(int level, int perStep)
+    {
+        StartAt(level);
+        Tap("StartArea");
+        Hold(0.8f);
+        Engine.Seconds(0.5f);
+        Assert.InRange(Player.MyWorldPos.z, 4f, 8f);
+        Assert.Equal(perStep * ((int)Player.MyWorldPos.z / 2), ScoreManager.Instance.CurrentScore);
+    }
+
+    [Fact]
+    public void TheContinueCountdownRunsTenSecondsAndOffersTheTitleAfterTheFirst()
+    {
+        StartAt(1);
+        Tap("StartArea");
+        for (int i = 0; i < 900 && !Shown(PanelType.Continue); i++) Engine.Frames(1);
+        var panel = PanelSwitcher.Instance.GetPanel(PanelType.Continue);
+        var gauge = panel.GetComponentInChildren<ReviveGauge>(true);
+        var title = panel.GetComponentInChildren<TitleTransfer>(true);
+        Engine.Seconds(0.5f);
+        Assert.InRange(gauge.FillAmount, 0.85f, 0.98f);
+        Assert.False(title.IsActive);
+        Engine.Seconds(1f);
+        Assert.True(title.IsActive);
+        Engine.Seconds(4f);
+        Assert.InRange(gauge.FillAmount, 0.35f, 0.5f);
+        Assert.True(gauge.IsActive);
+        Engine.Seconds(5f);
+        Assert.False(gauge.IsActive);
+        Assert.True(Shown(PanelType.Continue));
+    }
+
+    /// <summary>The conditions DralavelAdManager sets read live values: the time since opening runs on while the game's
+    /// time stands still, and a play counts toward the plays since the last interstitial.</summary>
+    [Theory, InlineData("open"), InlineData("plays")]
+    public void InterstitialConditionsHoldOnceTheirLiveValueReachesTheTarget(string value)
+    {
+        if (value == "plays") StartAt(1);
+        Tap("StartArea");
+        if (value == "open")
+        {
+            Input.TouchDown();
+            for (int i = 0; i < 10 && Time.timeScale > 0f; i++) Engine.Seconds(0.5f);
+            Assert.Equal(0f, Time.timeScale);
+        }
+        var plays = SettingsObject<UserDataManager>.Instance.GetTotalGames() - SettingsObject<AdManager>.Instance.GetTotalGamesOnLastInterstitial();
+        var condition = value == "open"
+            ? ConditionFactory.IntervalFromOpen(Time.realtimeSinceStartup + 1f, Calculator.CompareOperation.GreaterThanOrEqualTo)
+            : ConditionFactory.PlayCountFromLastInterstitialAd(plays + 1, Calculator.CompareOperation.GreaterThanOrEqualTo);
+        Assert.False(condition.IsSatisfied());
+        for (int i = 0; i < 15 && !condition.IsSatisfied(); i++) Engine.Seconds(value == "open" ? 0.2f : 1f);
+        Assert.True(condition.IsSatisfied());
+        Assert.Equal(value == "plays", Shown(PanelType.Continue));
+    }
+}
