@@ -35,6 +35,8 @@ static class Program
                     Engine.Frames(1);
                     break;
                 case "wait": Engine.Seconds(Seconds(arg)); break;
+                case "suspend": Engine.Pause(true); break;
+                case "resume": Engine.Pause(false); break;
                 case "screen": break;
                 default: Console.WriteLine("unknown command: " + line.Trim()); continue;
             }

@@ -138,6 +138,11 @@ public static class LanguageTranslater {
         OnChangedLang += action;
         action();
     }
+
+    public static void RemoveActiveChangeListener (Action action)
+    {
+        OnChangedLang -= action;
+    }
     
     /// <summary>
     /// A saved choice wins even if it is a language with no column here; Loc then falls back to

@@ -10,6 +10,7 @@ using HyperCasual.Store.Rate;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityEngine.Video;
 
 static class SettingsAssets
 {
@@ -35,9 +36,9 @@ static class SettingsAssets
         var settings = ScriptableObject.CreateInstance<CrossPromotionAdSettings>();
         settings.settings = new List<CrossPromotionAdSetting>
         {
-            new CrossPromotionAdSetting { AppTitleText = "Block Jump", AppIdentifier = "com.example.blockjump",
+            new CrossPromotionAdSetting { AppTitleText = "Block Jump", AppIdentifier = "com.example.blockjump", VideoClip = new VideoClip { name = "BlockJump" },
                 AndroidClickLink = "market://details?id=com.example.blockjump", IOSClickLink = "itms-apps://itunes.apple.com/app/id1" },
-            new CrossPromotionAdSetting { AppTitleText = "Paper Plane", AppIdentifier = "com.example.paperplane",
+            new CrossPromotionAdSetting { AppTitleText = "Paper Plane", AppIdentifier = "com.example.paperplane", VideoClip = new VideoClip { name = "PaperPlane" },
                 AndroidClickLink = "market://details?id=com.example.paperplane", IOSClickLink = "itms-apps://itunes.apple.com/app/id2" },
         };
         return ScriptableObject.CreateInstance<CrossPromotionAdManager>().Set("presetCrossPromotionAdSettings", settings);

@@ -15,6 +15,13 @@ namespace Dralavel
             {
                 Preapre();
             }
+            // After the label's own listener, so the score is added back to the new language's label.
+            LanguageTranslater.AddActiveChangeListener(Notify);
+        }
+
+        void OnDestroy()
+        {
+            LanguageTranslater.RemoveActiveChangeListener(Notify);
         }
 
         void Preapre()

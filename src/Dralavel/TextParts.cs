@@ -26,8 +26,13 @@ namespace Dralavel
 			base.Awake();
 
 			// Runs after base.Awake, so the environment font and localized text override whatever
-			// the Text held in the scene.
-			UpdateFont();
+			// the Text held in the scene; runs again on every language change.
+			LanguageTranslater.AddActiveChangeListener(UpdateFont);
+		}
+
+		protected virtual void OnDestroy()
+		{
+			LanguageTranslater.RemoveActiveChangeListener(UpdateFont);
 		}
 
 		/// <summary>

@@ -40,7 +40,11 @@ public static class MainScene
         var title = Ui<TitlePanel>("TitlePanel", canvas);
         title.panelType = PanelType.Title;
         var crossPromotion = Obj("CrossPromotion", title.transform, typeof(CanvasGroup), typeof(CrossPromotionAdPlayer));
-        crossPromotion.GetComponent<CrossPromotionAdPlayer>().Set("canvasGroup", crossPromotion.GetComponent<CanvasGroup>());
+        // The title panel plays it (after level 10), so it does not play on its own start.
+        crossPromotion.GetComponent<CrossPromotionAdPlayer>().Set("canvasGroup", crossPromotion.GetComponent<CanvasGroup>()).Set("playOnStart", false)
+            .Set("crossPromotionAdButton", Obj("CrossPromotionButton", crossPromotion.transform, typeof(Image), typeof(Button)).GetComponent<Button>())
+            .Set("uiVideoPlayer", Obj("CrossPromotionVideo", crossPromotion.transform, typeof(RawImage), typeof(UnityEngine.Video.VideoPlayer), typeof(UIVideoPlayer)).GetComponent<UIVideoPlayer>())
+            .Set("adTitle", Obj("CrossPromotionTitle", crossPromotion.transform, typeof(Text)).GetComponent<Text>());
         Ui<GameTransfer>("StartArea", title.transform);
         var tapAndHold = Ui<TapAndHoldOperationViewer>("TapAndHold", title.transform);
         Ui<ImageParts>("Finger", tapAndHold.transform);

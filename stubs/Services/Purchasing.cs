@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that initialises with the project's product catalog (the text
-// asset "IAPProductCatalog") and answers every purchase as unpaid, unless a test sets StandInStore.AcceptNextPurchase.
+// asset "IAPProductCatalog") and answers every purchase and restore as unpaid, unless a test sets StandInStore.AcceptNextPurchase.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -118,6 +118,7 @@ namespace UnityEngine.Purchasing
     public interface IAppleExtensions : IStoreExtension
     {
         Dictionary<string, string> GetIntroductoryPriceDictionary();
+        void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IGooglePlayStoreExtensions : IStoreExtension { }
@@ -216,6 +217,13 @@ namespace UnityEngine.Purchasing
         public Dictionary<string, string> GetIntroductoryPriceDictionary()
         {
             return new Dictionary<string, string>();
+        }
+
+        /// <summary>Nothing was ever paid here, so a restore finds nothing and fails.</summary>
+        public void RestoreTransactions(Action<bool> callback)
+        {
+            Debug.Log("[Store] Restore failed: no paid purchases");
+            callback(false);
         }
     }
 

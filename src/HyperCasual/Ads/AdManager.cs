@@ -377,6 +377,8 @@ namespace HyperCasual.Ads
             AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("unitySetListener", new AndroidPluginCallback());
+
+            InitAdMediation();
         }
 
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using HyperCasual.Analytics;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -31,11 +32,34 @@ namespace HyperCasual.CrossPromotion
             }
         }
 
+        /// <summary>
+        /// Puts the next promoted game in the player: its title, its video and its store link on the button.
+        /// </summary>
         public void Play()
         {
+            var manager = SettingsObject<CrossPromotionAdManager>.Instance;
+            var setting = manager.GetNextAvailableCrossPromotionAdSetting();
+            if (setting == null) {
+                Hide();
+                return;
+            }
+
+            var fileName = setting.VideoClip != null ? setting.VideoClip.name : string.Empty;
+            adTitle.text = setting.AppTitleText;
+            crossPromotionAdButton.onClick.RemoveAllListeners();
+            crossPromotionAdButton.onClick.AddListener(() => {
+                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.ClickCrossPromotionAdKey, setting.AppIdentifier, fileName);
+                Application.OpenURL(manager.PlatformString == "ios" ? setting.IOSClickLink : setting.AndroidClickLink);
+            });
+            uiVideoPlayer.Play(setting.VideoClip, () => {
+                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.StartCrossPromotionAdKey, setting.AppIdentifier, fileName);
+            });
         }
 
         public void Show() {
+            canvasGroup.alpha = 1f;
+            canvasGroup.interactable = true;
+            canvasGroup.blocksRaycasts = true;
         }
 
         /// <summary>

@@ -170,6 +170,7 @@ namespace HyperCasual.Store.Rate
 		/// <param name="body">The default body for the message.</param>
 		public void OpenMailer(string subject, string body)
 		{
+			Application.OpenURL(string.Format("mailto:{0}?subject={1}&body={2}", emailAdress, Uri.EscapeDataString(subject), Uri.EscapeDataString(body)));
 		}
 
 		/// <summary>

@@ -216,6 +216,15 @@ namespace HyperCasual.Store.Purchase.Adapters
 				onFailure(PurchaseManager.Error.NotSupported);
 				return;
 			}
+
+			// Restored products come through ProcessPurchase before the result arrives.
+			m_AppleExtensions.RestoreTransactions(result =>
+			{
+				if (result)
+					onSuccess();
+				else
+					onFailure(PurchaseManager.Error.StoreError);
+			});
 		}
 
 		/// <summary>
