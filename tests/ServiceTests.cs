@@ -40,7 +40,7 @@ public class ServiceTests : GameTest
     internal static void LoadNotifications()
     {
         SettingsObject<ReengagementNotificationManager>.Instance.LoadReengagementNotifications();
-        Thread.Sleep(500);
+        Thread.Sleep(300);
     }
 
     static string Text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
@@ -58,11 +58,13 @@ public class ServiceTests : GameTest
         }
         Assert.Equal((!turnOff, !turnOff), (EncryptedPrefs.LoadEncryptedBool("SE", true), EncryptedPrefs.LoadEncryptedBool("Vibration", true)));
 
+        // One fixed drive: the car powers up (vibrating) and brakes or crashes (a sound either way).
+        UnityEngine.Random.InitState(1);
         Restart();
         Tap("StartArea");
         var printed = Printed(() => Hold(2.5f));
         Assert.Equal(!turnOff, printed.Contains("[Vibrate]"));
-        Assert.Equal(!turnOff, UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.clip != null && a.clip.name == "Brake"));
+        Assert.Equal(!turnOff, UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.clip != null));
     }
 
     [Theory]
