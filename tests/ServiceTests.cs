@@ -68,13 +68,15 @@ public class ServiceTests : GameTest
     }
 
     [Theory]
-    [InlineData("JapaneseButton", SystemLanguage.Japanese, "ガレージ", "1. ホールドで進む", "Best : 0")]
-    [InlineData("ChineseButton", SystemLanguage.ChineseSimplified, "车库", "1. 轻按前进", "最佳 : 0")]
-    public void J23_ChosenLanguageIsSavedAndTheTextsChange(string button, SystemLanguage language, string garage, string operation, string best)
+    [InlineData("ChineseButton", "JapaneseButton", SystemLanguage.Japanese, "ガレージ", "1. ホールドで進む", "Best : 0")]
+    [InlineData("JapaneseButton", "ChineseButton", SystemLanguage.ChineseSimplified, "车库", "1. 轻按前进", "最佳 : 0")]
+    [InlineData("ChineseButton", "EnglishButton", SystemLanguage.English, "GARAGE", "1. Tap & Hold", "Best : 0")]
+    public void J23_ChosenLanguageIsSavedAndTheTextsChange(string from, string button, SystemLanguage language, string garage, string operation, string best)
     {
         try
         {
             Tap("SettingButton");
+            Tap(from);
             Tap(button);
             Assert.Equal((int)language, PlayerPrefs.GetInt("LangSettingByUser"));
             Assert.Equal((garage, operation, best), (Text("GarageButtonLabel"), Text("TapAndHoldText"), Text("BestScore(Clone)")));
