@@ -31,7 +31,8 @@ static class Program
                 case "up": Input.TouchUp(); Engine.Frames(1); break;
                 case "hold": Input.TouchDown(); Engine.Seconds(Seconds(arg)); Input.TouchUp(); Engine.Frames(1); break;
                 case "click":
-                    if (!EventSystem.Tap(arg)) Console.WriteLine("no active object to tap named " + arg);
+                    var nth = arg.Split(' ');
+                    if (!(nth.Length == 2 && int.TryParse(nth[1], out var n) ? EventSystem.Tap(nth[0], n) : EventSystem.Tap(arg))) Console.WriteLine("no active object to tap named " + arg);
                     Engine.Frames(1);
                     break;
                 case "wait": Engine.Seconds(Seconds(arg)); break;

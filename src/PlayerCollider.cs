@@ -22,7 +22,7 @@ public class PlayerCollider : MonoBehaviour
     /// </summary>
     public void Prepare()
     {
-        myCollider = GetComponentInChildren<Collider>();
+        myCollider = GetComponent<PlayerModel>().MyModelTrans.GetComponent<Collider>();
     }
 
     public void Init()

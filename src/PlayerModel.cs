@@ -205,6 +205,7 @@ public class PlayerModel : ActorModel
 	{
 		GameObject modelPrefab = SingletonMonoBehaviour<SkinDataManager>.Instance.GetCurrentSkin();
 		UpdateModel(modelPrefab);
+		GetComponent<PlayerCollider>().Prepare();
 	}
 
 	private void OnBrake(float speedRate)

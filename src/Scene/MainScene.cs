@@ -118,7 +118,7 @@ public static class MainScene
         var transSkin = Button<TransSkinButton>("TransSkinButton", clear.transform, "clear.newcar");
         OnClick(transSkin, clear.OnTapTransSkin);
         transSkin.Set("kagayakiEffect", Kagayaki(transSkin.transform));
-        var newColor = Button<UnlockNewColorButton>("NewColorButton", clear.transform, "skin.newcolor");
+        var newColor = Button<UnlockNewColorButton>("UnlockNewColorButton", clear.transform, "skin.newcolor");
         OnClick(newColor, clear.OnTapNewColorButton);
         newColor.Set("kagayakiEffect", Kagayaki(newColor.transform));
         var coinEffect = Ui<GetCoinEffect>("CoinEffect", clear.transform);

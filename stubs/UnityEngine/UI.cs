@@ -139,16 +139,16 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() => systems.Remove(this);
 
         /// <summary>A finger taps the active object of that name: enter, down, up, click and exit, each sent as Unity's
-        /// input module does. False when there is no event system or no such object whose Graphic takes raycasts.</summary>
-        public static bool Tap(string objectName) => Press(objectName, Vector2.zero);
+        /// input module does; of several with that name, the n-th. False when there is no event system or no such object whose Graphic takes raycasts.</summary>
+        public static bool Tap(string objectName, int n = 1) => Press(objectName, Vector2.zero, n);
 
         /// <summary>A finger presses the object, moves by delta screen pixels and lifts: past the drag threshold the
         /// nearest drag handler gets begin drag, drag and end drag, and the press ends without a click.</summary>
-        public static bool Drag(string objectName, Vector2 delta) => Press(objectName, delta);
+        public static bool Drag(string objectName, Vector2 delta) => Press(objectName, delta, 1);
 
-        static bool Press(string objectName, Vector2 delta)
+        static bool Press(string objectName, Vector2 delta, int n)
         {
-            var go = current == null ? null : Engine.SceneObjects().FirstOrDefault(g => g.name == objectName && TakesRaycasts(g));
+            var go = current == null ? null : Engine.SceneObjects().Where(g => g.name == objectName && TakesRaycasts(g)).Skip(n - 1).FirstOrDefault();
             if (go == null) return false;
             var data = new PointerEventData { position = go.transform.position };
             var path = new List<GameObject>();

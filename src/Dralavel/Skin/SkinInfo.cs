@@ -102,9 +102,9 @@ namespace Dralavel.Skin
 
         /// <summary>
         /// Any assigned achievement makes this an achievement skin, whatever its price. With none
-        /// it is a normal coin skin.
+        /// it is a coin skin when it has a price, else a normal one.
         /// </summary>
-        public SkinItemType MyItemType => MyAchievement == null ? SkinItemType.Normal : SkinItemType.Achievement;
+        public SkinItemType MyItemType => MyAchievement != null ? SkinItemType.Achievement : 0 < price ? SkinItemType.Coin : SkinItemType.Normal;
 
         public bool HasAchievement => achievement != null;
     }
