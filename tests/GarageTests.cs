@@ -169,14 +169,15 @@ public class GarageTests : GarageTest
     public void J21_CoinShopSellsALockedSkinForItsPrice()
     {
         OpenGarageWithCoins(3);
+        var shop = Object.FindObjectOfType<SkinShop>();
+        var unlocked = shop.GetUnlockedAmount();
         Tap("SkinItem(Clone)", 2);
         Assert.Equal("300", GameObject.Find("PurchaseDialog").transform.Find("CoinType/Price").GetComponent<UnityEngine.UI.Text>().text);
         Tap("PurchaseButton");
         Assert.Equal(0, Coins);
-        Assert.True(Prefs.LoadEncryptedBool("0_Taxi", false));
-        var shop = Object.FindObjectOfType<SkinShop>();
+        Assert.True(Prefs.LoadEncryptedBool("0_Cab", false));
         Assert.Equal(1, shop.CurrentSelectItem.Order);
-        Assert.Equal("2/5", shop.collectedAmountText.GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(unlocked + 1 + "/5", shop.collectedAmountText.GetComponent<UnityEngine.UI.Text>().text);
     }
 }
 

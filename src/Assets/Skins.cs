@@ -68,7 +68,8 @@ static class Skins
         return boost.Set("idleEffect", Particles("Idle")).Set("runEffect", Particles("Run"));
     }
 
-    /// <summary>The coin shop: the default car, cars bought with coins and cars opened by an achievement.</summary>
+    /// <summary>The coin shop: the default car, cars bought with coins and cars opened by an achievement. Its items are
+    /// saved as "0_" + key, so keys other than DefaultCar differ from the Skin page's names (saved under the same prefix).</summary>
     [Asset("Tables/ShopTable")]
     static Dralavel.Skin.ShopTable ShopTable()
     {
@@ -77,9 +78,9 @@ static class Skins
         table.skinList = new List<Dralavel.Skin.SkinInfo>
         {
             Item(0, "DefaultCar", 0, Color.white, null),
-            Item(1, "Taxi", 300, Color.yellow, null),
+            Item(1, "Cab", 300, Color.yellow, null),
             Item(2, "Bus", 800, Color.green, null),
-            Item(3, "Police", 0, Color.blue, "Achievements/TotalGames10"),
+            Item(3, "Patrol", 0, Color.blue, "Achievements/TotalGames10"),
             Item(4, "Rocket", 0, Color.red, "Achievements/BestScore1000"),
         };
         return table;

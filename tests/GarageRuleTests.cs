@@ -1,0 +1,69 @@
+using System.Linq;
+using Dralavel;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Prefs = HyperCasual.IOUtility.PlayerPrefs;
+
+public class GarageRuleTests : GarageTest
+{
+    public GarageRuleTests() : base(3) { }
+
+    /// <summary>The app starts again on what is saved now.</summary>
+    static void Relaunch()
+    {
+        Engine.Start(typeof(ThisGameManager).Assembly);
+        Engine.Seconds(1f);
+    }
+
+    static string PriceText() => GameObject.Find("UnlockRandomButton").transform.Find("Price").GetComponent<UnityEngine.UI.Text>().text;
+
+    [Theory]
+    [InlineData(1, 0, "100")]
+    [InlineData(3, 0, "300")]
+    [InlineData(6, 0, "600")]
+    [InlineData(9, 0, "600")]
+    [InlineData(1, 4, "1800")]
+    [InlineData(9, 4, "1800")]
+    public void RandomUnlockCosts100PerUnlockUpTo600_TheSpecialPage1800(int savedCount, int page, string price)
+    {
+        Prefs.SaveEncryptedInt("CountOfRandomUnlock", savedCount);
+        Relaunch();
+        Tap("GarageButton");
+        if (page > 0) EventSystem.Drag("SpecialCarItem0", new Vector2(-1080f * page, 0f));
+        Engine.Seconds(1f);
+        Assert.Equal(price, PriceText());
+    }
+
+    [Theory]
+    [InlineData("0_Taxi", "Police")]
+    [InlineData("0_Police", "Taxi")]
+    [InlineData("0_Taxi,0_Police", null)]
+    public void RouletteUnlocksOnlyALockedSkinOfThePage_NothingSpentWhenNoneIsLeft(string unlockedKeys, string expected)
+    {
+        foreach (var key in unlockedKeys.Split(',')) Prefs.SaveEncryptedBool(key, true);
+        Relaunch();
+        OpenGarageWithCoins(1);
+        UnlockRandom();
+        var page = Object.FindObjectsOfType<CarItem>().Where(i => i.MyGroupType == GroupType.Skin);
+        Assert.All(page, i => Assert.True(i.IsUnlocked));
+        Assert.Equal(expected == null ? 100 : 0, Coins);
+        if (expected != null) Assert.Equal(expected + "0(Clone)", ShowRoomModel());
+    }
+
+    [Theory]
+    [InlineData("0_Taxi", 1, "CarItem(Clone)", 2)]
+    [InlineData("1_Truck", 10, "CarItem(Clone)", 4)]
+    [InlineData("3_Rocket", 40, "SpecialCarItem0", 1)]
+    public void NewColourIsSavedUnderTheSelectedSkinsId(string unlockKey, int skinId, string item, int n)
+    {
+        Prefs.SaveEncryptedBool(unlockKey, true);
+        Relaunch();
+        Tap("GarageButton");
+        Tap(item, n);
+        Tap("NewColorButton");
+        Engine.Seconds(2f);
+        Assert.Equal(new[] { true, true, false }, SavedColors(skinId));
+        Assert.Equal(new[] { true, true, true }, SavedColors(0));
+    }
+}
