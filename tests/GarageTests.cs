@@ -189,11 +189,12 @@ public class LevelClearCoinTests : GarageTest
     public void J17_LevelClearMoreCoinRaisesTheEarnedCoins()
     {
         ClearLevel();
-        var earned = MoneyManager.Instance.TotalEarnMoney;
+        var coin = HyperCasual.User.UserDataManager.Instance.GetVirtualCoin("VirtualCoin");
+        long saved = coin.Current, earned = MoneyManager.Instance.TotalEarnMoney;
         Tap("MoreCoinButton");
         var raised = MoneyManager.Instance.TotalEarnMoney;
         Assert.True(raised > earned);
         Tap("NextButton");
-        Assert.Equal(raised, HyperCasual.User.UserDataManager.Instance.GetVirtualCoin("VirtualCoin").Current);
+        Assert.Equal(saved + raised, coin.Current);
     }
 }
