@@ -68,8 +68,8 @@ static class Skins
         return boost.Set("idleEffect", Particles("Idle")).Set("runEffect", Particles("Run"));
     }
 
-    /// <summary>The coin shop: the default car, cars bought with coins and cars opened by an achievement. Its items are
-    /// saved as "0_" + key, so keys other than DefaultCar differ from the Skin page's names (saved under the same prefix).</summary>
+    /// <summary>The coin shop: the default car, cars bought with coins and cars opened by an achievement. An item is saved
+    /// as "0_" + its key, as a Skin-page car is as "0_" + its name, so the keys (DefaultCar aside) differ from those names.</summary>
     [Asset("Tables/ShopTable")]
     static Dralavel.Skin.ShopTable ShopTable()
     {
