@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Dralavel;
 using HyperCasual;
 using HyperCasual.Notification;
@@ -36,11 +37,17 @@ public class ServiceTests : GameTest
         Engine.Seconds(1f);
     }
 
-    /// <summary>The remote config fetch goes on in the thread pool.</summary>
-    internal static void LoadNotifications()
+    /// <summary>Loads the notifications as the start does; the remote config fetch's continuation runs here
+    /// and not in the thread pool, so it has ended on return.</summary>
+    internal static void LoadNotifications() =>
+        Task.Factory.StartNew(SettingsObject<ReengagementNotificationManager>.Instance.LoadReengagementNotifications,
+            CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Wait();
+
+    class InlineScheduler : TaskScheduler
     {
-        SettingsObject<ReengagementNotificationManager>.Instance.LoadReengagementNotifications();
-        Thread.Sleep(300);
+        protected override void QueueTask(Task task) => TryExecuteTask(task);
+        protected override bool TryExecuteTaskInline(Task task, bool queued) => TryExecuteTask(task);
+        protected override System.Collections.Generic.IEnumerable<Task> GetScheduledTasks() => Enumerable.Empty<Task>();
     }
 
     static string Text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
@@ -217,8 +224,11 @@ public class ServiceTests : GameTest
             Assert.Contains("AnalyticsEvent:, =TotalGames_ge_10", Printed(achievements.CheckAllAchievements));
             Assert.Contains("TotalGames_ge_10", EncryptedPrefs.LoadEncryptedObject<SavedAchievements>("AchievementDataKey").UnlockedAchievementKeys);
 
-            Assert.Contains("AnalyticsEvent:purchased_item, shop_type=skin, item_name=0_Police", Printed(Restart));
-            Assert.True(EncryptedPrefs.LoadEncryptedBool("0_Police", false));
+            var skin = Resources.Load<Dralavel.Skin.ShopTable>("Tables/ShopTable").skinList
+                .Single(s => s.MyAchievement != null && s.MyAchievement.Type == Achievement.AchievementType.TotalGames);
+            var key = (int)Dralavel.Skin.ShopType.Skin + "_" + skin.UniqueKey;
+            Assert.Contains("AnalyticsEvent:purchased_item, shop_type=skin, item_name=" + key, Printed(Restart));
+            Assert.True(EncryptedPrefs.LoadEncryptedBool(key, false));
         }
         finally
         {
