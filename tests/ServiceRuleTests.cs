@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using HyperCasual;
 using HyperCasual.Notification;
 using HyperCasual.RemoteConfig;
@@ -105,7 +106,7 @@ public class ServiceRuleTests : GameTest
     [InlineData("{\"speed\":15,\"night\":true,\"ratio\":0.25,\"name\":\"fast\"}", 15, true, 0.25f, "fast")]
     [InlineData("{\"speed\":15}", 15, false, 1.5f, "slow")]
     [InlineData("{}", 7, false, 1.5f, "slow")]
-    public void RemoteConfigGettersReturnFetchedValuesElseTheCallersDefaults(string fetched, int speed, bool night, float ratio, string name)
+    public async Task RemoteConfigGettersReturnFetchedValuesElseTheCallersDefaults(string fetched, int speed, bool night, float ratio, string name)
     {
         var file = Path.GetTempFileName();
         System.Environment.SetEnvironmentVariable("REMOTE_CONFIG_FILE", file);
@@ -113,14 +114,14 @@ public class ServiceRuleTests : GameTest
         {
             var config = SettingsObject<RemoteConfigManager>.Instance;
             File.WriteAllText(file, fetched);
-            config.FetchAsyncAndActivateFetched().Wait();
+            await config.FetchAsyncAndActivateFetched();
             Assert.Equal((speed, night, ratio, name),
                 (config.GetInt("speed", 7), config.GetBool("night", false), config.GetFloat("ratio", 1.5f), config.GetString("name", "slow")));
         }
         finally
         {
             File.WriteAllText(file, "{}");
-            SettingsObject<RemoteConfigManager>.Instance.FetchAsyncAndActivateFetched().Wait();
+            await SettingsObject<RemoteConfigManager>.Instance.FetchAsyncAndActivateFetched();
             System.Environment.SetEnvironmentVariable("REMOTE_CONFIG_FILE", null);
             File.Delete(file);
         }

@@ -102,14 +102,14 @@ public class ServiceTests : GameTest
         var noAds = GameObject.Find("NoAdsButton");
         try
         {
-            UnityEngine.Purchasing.StandInStore.AcceptNextPurchase = paid;
+            StandInStore.AcceptNextPurchase = paid;
             Assert.Contains(paid ? "trafficrun-noads paid" : "trafficrun-noads failed: unpaid", Printed(() => Tap("NoAdsButton")));
             Assert.Equal(paid, PlayerPrefs.HasKey("PurchaseDataKey"));
             Assert.Equal(!paid, noAds.activeInHierarchy && noAds.GetComponent<UnityEngine.UI.Button>().interactable);
         }
         finally
         {
-            UnityEngine.Purchasing.StandInStore.AcceptNextPurchase = false;
+            StandInStore.AcceptNextPurchase = false;
             SettingsObject<PurchaseManager>.Instance.ResetData();
         }
     }
@@ -137,7 +137,7 @@ public class ServiceTests : GameTest
     }
 
     [Serializable]
-    class SavedRate { public int RateScore; public int CountToShow; }
+    class SavedRate { public int RateScore = -1, CountToShow = -1; }
 
     [Theory]
     [InlineData("RateStar5", 5, "[OpenURL] market://details?id=com.example.cargame")]
@@ -237,7 +237,7 @@ public class ServiceTests : GameTest
     }
 
     [Serializable]
-    class SavedAchievements { public System.Collections.Generic.List<string> UnlockedAchievementKeys; }
+    class SavedAchievements { public System.Collections.Generic.List<string> UnlockedAchievementKeys = new System.Collections.Generic.List<string>(); }
 
     [Theory]
     [InlineData(10, false)]
