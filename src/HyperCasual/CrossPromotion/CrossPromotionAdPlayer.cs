@@ -1,5 +1,4 @@
 using System.Collections;
-using HyperCasual.Analytics;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -44,16 +43,12 @@ namespace HyperCasual.CrossPromotion
                 return;
             }
 
-            var fileName = setting.VideoClip != null ? setting.VideoClip.name : string.Empty;
             adTitle.text = setting.AppTitleText;
             crossPromotionAdButton.onClick.RemoveAllListeners();
             crossPromotionAdButton.onClick.AddListener(() => {
-                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.ClickCrossPromotionAdKey, setting.AppIdentifier, fileName);
                 Application.OpenURL(manager.PlatformString == "ios" ? setting.IOSClickLink : setting.AndroidClickLink);
             });
-            uiVideoPlayer.Play(setting.VideoClip, () => {
-                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.StartCrossPromotionAdKey, setting.AppIdentifier, fileName);
-            });
+            uiVideoPlayer.Play(setting.VideoClip);
         }
 
         public void Show() {
