@@ -31,10 +31,13 @@ static class Program
                 case "up": Input.TouchUp(); Engine.Frames(1); break;
                 case "hold": Input.TouchDown(); Engine.Seconds(Seconds(arg)); Input.TouchUp(); Engine.Frames(1); break;
                 case "click":
-                    if (!EventSystem.Tap(arg)) Console.WriteLine("no active object to tap named " + arg);
+                    var nth = arg.Split(' ');
+                    if (!(nth.Length == 2 && int.TryParse(nth[1], out var n) ? EventSystem.Tap(nth[0], n) : EventSystem.Tap(arg))) Console.WriteLine("no active object to tap named " + arg);
                     Engine.Frames(1);
                     break;
                 case "wait": Engine.Seconds(Seconds(arg)); break;
+                case "suspend": Engine.Pause(true); break;
+                case "resume": Engine.Pause(false); break;
                 case "screen": break;
                 default: Console.WriteLine("unknown command: " + line.Trim()); continue;
             }

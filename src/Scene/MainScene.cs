@@ -40,7 +40,11 @@ public static class MainScene
         var title = Ui<TitlePanel>("TitlePanel", canvas);
         title.panelType = PanelType.Title;
         var crossPromotion = Obj("CrossPromotion", title.transform, typeof(CanvasGroup), typeof(CrossPromotionAdPlayer));
-        crossPromotion.GetComponent<CrossPromotionAdPlayer>().Set("canvasGroup", crossPromotion.GetComponent<CanvasGroup>());
+        // The title panel plays it (after level 10), so it does not play on its own start.
+        crossPromotion.GetComponent<CrossPromotionAdPlayer>().Set("canvasGroup", crossPromotion.GetComponent<CanvasGroup>()).Set("playOnStart", false)
+            .Set("crossPromotionAdButton", Obj("CrossPromotionButton", crossPromotion.transform, typeof(Image), typeof(Button)).GetComponent<Button>())
+            .Set("uiVideoPlayer", Obj("CrossPromotionVideo", crossPromotion.transform, typeof(RawImage), typeof(UnityEngine.Video.VideoPlayer), typeof(UIVideoPlayer)).GetComponent<UIVideoPlayer>())
+            .Set("adTitle", Obj("CrossPromotionTitle", crossPromotion.transform, typeof(Text)).GetComponent<Text>());
         Ui<GameTransfer>("StartArea", title.transform);
         var tapAndHold = Ui<TapAndHoldOperationViewer>("TapAndHold", title.transform);
         Ui<ImageParts>("Finger", tapAndHold.transform);
@@ -118,7 +122,7 @@ public static class MainScene
         var transSkin = Button<TransSkinButton>("TransSkinButton", clear.transform, "clear.newcar");
         OnClick(transSkin, clear.OnTapTransSkin);
         transSkin.Set("kagayakiEffect", Kagayaki(transSkin.transform));
-        var newColor = Button<UnlockNewColorButton>("NewColorButton", clear.transform, "skin.newcolor");
+        var newColor = Button<UnlockNewColorButton>("UnlockNewColorButton", clear.transform, "skin.newcolor");
         OnClick(newColor, clear.OnTapNewColorButton);
         newColor.Set("kagayakiEffect", Kagayaki(newColor.transform));
         var coinEffect = Ui<GetCoinEffect>("CoinEffect", clear.transform);

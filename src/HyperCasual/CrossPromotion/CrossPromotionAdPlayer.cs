@@ -31,11 +31,30 @@ namespace HyperCasual.CrossPromotion
             }
         }
 
+        /// <summary>
+        /// Puts the next promoted game in the player: its title, its video and its store link on the button.
+        /// </summary>
         public void Play()
         {
+            var manager = SettingsObject<CrossPromotionAdManager>.Instance;
+            var setting = manager.GetNextAvailableCrossPromotionAdSetting();
+            if (setting == null) {
+                Hide();
+                return;
+            }
+
+            adTitle.text = setting.AppTitleText;
+            crossPromotionAdButton.onClick.RemoveAllListeners();
+            crossPromotionAdButton.onClick.AddListener(() => {
+                Application.OpenURL(manager.PlatformString == "ios" ? setting.IOSClickLink : setting.AndroidClickLink);
+            });
+            uiVideoPlayer.Play(setting.VideoClip);
         }
 
         public void Show() {
+            canvasGroup.alpha = 1f;
+            canvasGroup.interactable = true;
+            canvasGroup.blocksRaycasts = true;
         }
 
         /// <summary>
