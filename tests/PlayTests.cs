@@ -92,17 +92,15 @@ public class PlayTests : GameTest
         Assert.True(GameObject.Find("Gauge").transform.localScale.x > 0.5f);
     }
 
+    /// <summary>Only a hit in PowerUp, after the hold gauge fills, scores ten times the shown level.</summary>
     [Fact]
-    public void J4_AHitInPowerUpBlowsTheObstacleAwayForTenTimesTheLevel()
+    public void J4_HoldingPowersUpAndAHitThenBlowsTheObstacleAwayForTenTimesTheLevel()
     {
-        StartAt(3);
-        Tap("StartArea");
-        Drive(() => Player.MyMode == PlayerState.Mode.PowerUp);
-        Assert.Equal(PlayerState.Mode.PowerUp, Player.MyMode);
-        Drive(() => Player.MyMode == PlayerState.Mode.Normal);
-        Engine.Seconds(0.4f);
-        Assert.Equal(ActorState.State.Operational, Player.MyState);
+        Play(3, () => Texts().Contains("+40"));
         Assert.Contains("+40", Texts());
+        Assert.Equal(ActorState.State.Operational, Player.MyState);
+        Assert.Equal(PlayerState.Mode.Normal, Player.MyMode);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Obstacle>(), o => o.transform.position.y > 3f);
     }
 
     public static TheoryData<int, string, string> Crashes => new TheoryData<int, string, string>
@@ -123,6 +121,7 @@ public class PlayTests : GameTest
         if (cause == "water")
         {
             Drive(() => Player.MyWorldPos.z > 19f);
+            Engine.Seconds(1f);
             for (int i = 0; i < 40 && !Crashed(); i++)
             {
                 Input.TouchDown();
@@ -194,10 +193,8 @@ public class PlayTests : GameTest
     [Fact]
     public void J9_CoinsShowAtOnceAFullArcIsPraisedAndTheCoinsAreSavedOnNext()
     {
-        StartAt(1);
         long before = MoneyManager.Instance.CurrentAmount;
-        Tap("StartArea");
-        Drive(() => UnityEngine.Object.FindObjectOfType<PraiseEffect>() != null);
+        Play(1, () => UnityEngine.Object.FindObjectOfType<PraiseEffect>() != null);
         Assert.Contains("PERFECT!", UnityEngine.Object.FindObjectOfType<PraiseEffect>().GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
         Assert.True(MoneyManager.Instance.TotalEarnMoney >= 28);
         Assert.Contains(MoneyManager.Instance.CurrentAmount.ToString(), Texts());
