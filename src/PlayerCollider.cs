@@ -18,8 +18,7 @@ public class PlayerCollider : MonoBehaviour
     }
 
     /// <summary>
-    /// Prepare must run before Init or any state event, because they all use myCollider; it runs
-    /// again when the model changes.
+    /// Prepare must run before Init or any state event, because they all use myCollider.
     /// </summary>
     public void Prepare()
     {
