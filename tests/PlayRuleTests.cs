@@ -32,8 +32,8 @@ public class PlayRuleTests : GameTest
         return Mathf.RoundToInt(1f / Stage.ProgressRate);
     }
 
-    /// <summary>Level 0 is the tutorial; levels with an entry of that id in stage table A use it; above 142 the entries after the first
-    /// are cycled; other levels are built at random.</summary>
+    /// <summary>Level 0 is the tutorial (-2); levels with an entry of that id in stage table A use it; above 142 the entries
+    /// after the first are cycled; other levels are built at random (-1).</summary>
     [Theory]
     [InlineData(0, -2), InlineData(3, 3), InlineData(5, 5), InlineData(6, -1), InlineData(142, -1), InlineData(143, 4), InlineData(145, 1)]
     public void ALevelGetsTheTutorialTheTableOfItsIdTheCycleAbove142OrARandomStage(int level, int entry)
@@ -41,7 +41,7 @@ public class PlayRuleTests : GameTest
         StartAt(level);
         var built = BuiltFloors();
         Assert.Equal(10, built.Count);
-        if (entry >= -2 && entry != -1)
+        if (entry != -1)
         {
             var table = entry == -2 ? Resources.Load<LevelTable>("Tables/Tutorial")
                 : Resources.Load<StageTable>("Tables/StageTableA").levelList[entry].levelTable;

@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dralavel;
-using HyperCasual;
 using HyperCasual.StageSystem;
-using HyperCasual.User;
 using UnityEngine;
 using Xunit;
 using EncryptedPrefs = HyperCasual.IOUtility.PlayerPrefs;
 
-/// <summary>The play jobs, each played from the title with the finger and taps. Traffic is seeded per level, so
-/// a run plays the same each time; a drive that crashes revives by the ad and goes on, as a player would.</summary>
+/// <summary>The play jobs, each played from the title with the finger and taps. Each start seeds the traffic, so a run
+/// plays the same each time; a drive that crashes revives by the ad and goes on, as a player would.</summary>
 public class PlayTests : GameTest
 {
     static void StartAt(int level, int seed = 1)
