@@ -101,9 +101,18 @@ public class PlayTests : GameTest
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<Obstacle>(), o => o.transform.position.y > 3f);
     }
 
+    static void Press(int frames)
+    {
+        Input.TouchDown();
+        Engine.Frames(frames);
+        Input.TouchUp();
+    }
+
+    /// <summary>On level 5 the car stops on the cliff before the river: creeping off the edge drops it into the water,
+    /// a short dash falls short against the far bank's wall (the crash effect tells it from the water).</summary>
     public static TheoryData<int, string, string> Crashes => new TheoryData<int, string, string>
     {
-        { 1, "traffic", "Crashed" }, { 2, "train", "Crashed" }, { 5, "water", "Submerged" }, { 2, "frame-out", "FrameOut" },
+        { 1, "traffic", "Crashed" }, { 2, "train", "Crashed" }, { 5, "water", "Submerged" }, { 5, "wall", "Submerged" }, { 2, "frame-out", "FrameOut" },
     };
 
     [Theory, MemberData(nameof(Crashes))]
@@ -116,22 +125,24 @@ public class PlayTests : GameTest
             Tap("StartArea");
         }
         if (cause == "traffic") Drive(Crashed);
-        if (cause == "water")
+        if (cause == "water" || cause == "wall")
         {
             Drive(() => Player.MyWorldPos.z > 19f);
             Engine.Seconds(1f);
-            for (int i = 0; i < 40 && !Crashed(); i++)
+            if (cause == "wall") Press(22);
+            for (int i = 0; i < 40 && !Crashed() && cause == "water"; i++)
             {
-                Input.TouchDown();
-                Engine.Frames(10);
-                Input.TouchUp();
+                Press(10);
                 Engine.Frames(30);
             }
         }
-        Engine.Seconds(cause == "frame-out" ? 12f : 1f);
-        Assert.True(Shown(PanelType.Continue));
+        for (int i = 0; i < 900 && Player.MyState == ActorState.State.Operational; i++) Engine.Frames(1);
+        bool crashEffect = Player.GetComponentInChildren<CrashEffect>().MyEffect.isPlaying;
+        for (int i = 0; i < 120 && !Crashed(); i++) Engine.Frames(1);
+        Assert.True(Crashed());
         Assert.Equal(failure, FailureType);
         Assert.Equal(cause == "train", TrainCrashed());
+        Assert.Equal(cause != "water" && cause != "frame-out", crashEffect);
         Assert.False(StageScoreManager.Default.GetScoreSet(level).isStartStageCalled);
     }
 

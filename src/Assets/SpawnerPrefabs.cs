@@ -253,11 +253,12 @@ static class SpawnerPrefabs
         return ground;
     }
 
-    /// <summary>The water is a trigger whose top lies 1.1 under the road; the splash shows 2.6 over its centre.</summary>
+    /// <summary>The water is a trigger whose top lies 3.1 under the road, below the banks' ground: a car that falls short of
+    /// the far bank meets its wall first. The splash shows 2.6 over the water's centre.</summary>
     static Component Waterway()
     {
         var way = Map<Waterway>("Waterway");
-        var water = Child(way, "Water", Vector3.down * 2.6f);
+        var water = Child(way, "Water", Vector3.down * 4.6f);
         Box(water, new Vector3(Length, 3f, Width), Vector3.zero, true);
         return way.Set("waterModel", water.AddComponent<WaterModel>()).Set("splashEffect", Effect<BaseEffect>("Splash", way));
     }
