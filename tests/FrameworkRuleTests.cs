@@ -23,6 +23,18 @@ public class FrameworkRuleTests : GameTest
     }
 
     [Fact]
+    public void CoinsAreRefusedWhenShortAndNothingIsSpent()
+    {
+        var money = Dralavel.MoneyManager.Instance;
+        money.Earn(50);
+        long held = money.CurrentAmount;
+        Assert.False(money.SpendMoney((int)held + 1));
+        Assert.Equal(held, money.CurrentAmount);
+        Assert.True(money.SpendMoney((int)held));
+        Assert.Equal(0, money.CurrentAmount);
+    }
+
+    [Fact]
     public void EncryptedValuesReadBackAndAreNotStoredAsPlainText()
     {
         EncryptedPrefs.SaveEncryptedInt("TestKey", 4321);
