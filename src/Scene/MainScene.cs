@@ -322,8 +322,7 @@ public static class MainScene
         return go;
     }
 
-    /// <summary>The values the inspector shows for the fields left unset here: empty strings, and an
-    /// ease-in-out curve wherever a curve is missing or has no keys (the engine gives empty lists and events).</summary>
+    /// <summary>An ease-in-out curve wherever a curve is left with no keys here.</summary>
     internal static void Serialize(GameObject root)
     {
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(c, 0);
@@ -336,8 +335,7 @@ public static class MainScene
             {
                 if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                 var value = f.GetValue(target);
-                if (value == null && f.FieldType == typeof(string)) f.SetValue(target, "");
-                else if (f.FieldType == typeof(AnimationCurve) && (value == null || ((AnimationCurve)value).length == 0))
+                if (f.FieldType == typeof(AnimationCurve) && (value == null || ((AnimationCurve)value).length == 0))
                     f.SetValue(target, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
                 else if (depth < 7 && value != null && f.FieldType.IsClass && f.FieldType.IsSerializable && !(value is IEnumerable)
                     && f.FieldType.Assembly != typeof(UnityEngine.Object).Assembly) Fill(value, depth + 1);

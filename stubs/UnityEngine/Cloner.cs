@@ -84,7 +84,7 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Gives each empty serialized field of a class, list or array type a new value, as Unity's serializer does.</summary>
+        /// <summary>Gives each empty serialized field of a string, class, list or array type a new value, as Unity's serializer does.</summary>
         internal static void Fill(object target, int depth = 0)
         {
             for (var type = target.GetType(); depth < 7 && type != null && type.Assembly != engine; type = type.BaseType)
@@ -92,7 +92,8 @@ namespace UnityEngine
                 {
                     var t = f.FieldType;
                     if (f.GetValue(target) != null || f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))
-                        || !Serializable(t) || typeof(Object).IsAssignableFrom(t) || t == typeof(string) || t.IsValueType || t.IsAbstract) continue;
+                        || !Serializable(t) || typeof(Object).IsAssignableFrom(t) || t.IsValueType || t.IsAbstract) continue;
+                    if (t == typeof(string)) { f.SetValue(target, ""); continue; }
                     if (t.IsArray) { f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0)); continue; }
                     if (t.GetConstructor(Type.EmptyTypes) == null) continue;
                     var value = Activator.CreateInstance(t);
