@@ -25,9 +25,21 @@ public abstract class GameTest
     protected GameTest(int savedLevel)
     {
         PlayerPrefs.DeleteAll();
-        if (savedLevel > 0) HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedInt("CurrentLevel", savedLevel);
+        if (savedLevel > 0) StartAt(savedLevel); else Launch();
+    }
+
+    /// <summary>The app starts again on what is saved now.</summary>
+    protected static void Launch()
+    {
         Engine.Start(typeof(ThisGameManager).Assembly);
         Engine.Seconds(1f);
+    }
+
+    /// <summary>The app starts again at the saved level.</summary>
+    protected static void StartAt(int level)
+    {
+        HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedInt("CurrentLevel", level);
+        Launch();
     }
 
     protected static void Tap(string name)

@@ -9,13 +9,6 @@ public class GarageRuleTests : GarageTest
 {
     public GarageRuleTests() : base(3) { }
 
-    /// <summary>The app starts again on what is saved now.</summary>
-    static void Relaunch()
-    {
-        Engine.Start(typeof(ThisGameManager).Assembly);
-        Engine.Seconds(1f);
-    }
-
     static string PriceText() => GameObject.Find("UnlockRandomButton").transform.Find("Price").GetComponent<UnityEngine.UI.Text>().text;
 
     [Theory]
@@ -28,7 +21,7 @@ public class GarageRuleTests : GarageTest
     public void RandomUnlockCosts100PerUnlockUpTo600_TheSpecialPage1800(int savedCount, int page, string price)
     {
         Prefs.SaveEncryptedInt("CountOfRandomUnlock", savedCount);
-        Relaunch();
+        Launch();
         Tap("GarageButton");
         if (page > 0) EventSystem.Drag("SpecialCarItem0", new Vector2(-1080f * page, 0f));
         Engine.Seconds(1f);
@@ -42,7 +35,7 @@ public class GarageRuleTests : GarageTest
     public void RouletteUnlocksOnlyALockedSkinOfThePage_NothingSpentWhenNoneIsLeft(string unlockedKeys, string expected)
     {
         foreach (var key in unlockedKeys.Split(',')) Prefs.SaveEncryptedBool(key, true);
-        Relaunch();
+        Launch();
         OpenGarageWithCoins(1);
         UnlockRandom();
         var page = Object.FindObjectsOfType<CarItem>().Where(i => i.MyGroupType == GroupType.Skin);
@@ -58,7 +51,7 @@ public class GarageRuleTests : GarageTest
     public void NewColourIsSavedUnderTheSelectedSkinsId(string unlockKey, int skinId, string item, int n)
     {
         Prefs.SaveEncryptedBool(unlockKey, true);
-        Relaunch();
+        Launch();
         Tap("GarageButton");
         Tap(item, n);
         Tap("NewColorButton");

@@ -7,19 +7,11 @@ using HyperCasual.Conditions;
 using HyperCasual.User;
 using UnityEngine;
 using Xunit;
-using EncryptedPrefs = HyperCasual.IOUtility.PlayerPrefs;
 
 /// <summary>The rules the play jobs rest on: which floors a level gets, the score per distance, the continue
 /// countdown and the interstitial conditions.</summary>
 public class PlayRuleTests : GameTest
 {
-    static void StartAt(int level)
-    {
-        EncryptedPrefs.SaveEncryptedInt("CurrentLevel", level);
-        Engine.Start(typeof(ThisGameManager).Assembly);
-        Engine.Seconds(1f);
-    }
-
     static ThisStageManager Stage => (ThisStageManager)StageManager.Instance;
 
     /// <summary>The level's floors built so far, in order (the lead-in floors and the goal left out).</summary>

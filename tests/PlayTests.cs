@@ -13,10 +13,8 @@ public class PlayTests : GameTest
 {
     static void StartAt(int level, int seed = 1)
     {
-        EncryptedPrefs.SaveEncryptedInt("CurrentLevel", level);
         UnityEngine.Random.InitState(seed);
-        Engine.Start(typeof(ThisGameManager).Assembly);
-        Engine.Seconds(1f);
+        GameTest.StartAt(level);
     }
 
     /// <summary>Holds the finger down until done or the goal; after a crash, revives and holds again.</summary>

@@ -30,13 +30,6 @@ public class ServiceTests : GameTest
         return printed.ToString();
     }
 
-    /// <summary>The app is started again on its saved data.</summary>
-    internal static void Restart()
-    {
-        Engine.Start(typeof(ThisGameManager).Assembly);
-        Engine.Seconds(1f);
-    }
-
     /// <summary>Loads the notifications as the start does; the remote config fetch's continuation runs here
     /// and not in the thread pool, so it has ended on return.</summary>
     internal static void LoadNotifications() =>
@@ -67,7 +60,7 @@ public class ServiceTests : GameTest
 
         // One fixed drive: the car powers up (vibrating) and brakes or crashes (a sound either way).
         UnityEngine.Random.InitState(1);
-        Restart();
+        Launch();
         Tap("StartArea");
         var printed = Printed(() => Hold(2.5f));
         Assert.Equal(!turnOff, printed.Contains("[Vibrate]"));
@@ -122,7 +115,7 @@ public class ServiceTests : GameTest
         System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
         try
         {
-            Restart();
+            Launch();
             Assert.Equal(offered, GameObject.Find("RestoreButton") != null);
             if (!offered) return;
             Assert.Contains("[Store] Restore failed", Printed(() => Tap("RestoreButton")));
@@ -147,7 +140,7 @@ public class ServiceTests : GameTest
     {
         SettingsObject<RateManager>.Instance.ResetData();
         EncryptedPrefs.SaveEncryptedInt("CurrentLevel", 18);
-        Restart();
+        Launch();
         Tap("StartArea");
         Game.LevelClear();
         Engine.Seconds(2f);
@@ -227,7 +220,7 @@ public class ServiceTests : GameTest
             var skin = Resources.Load<Dralavel.Skin.ShopTable>("Tables/ShopTable").skinList
                 .Single(s => s.MyAchievement != null && s.MyAchievement.Type == Achievement.AchievementType.TotalGames);
             var key = (int)Dralavel.Skin.ShopType.Skin + "_" + skin.UniqueKey;
-            Assert.Contains("AnalyticsEvent:purchased_item, shop_type=skin, item_name=" + key, Printed(Restart));
+            Assert.Contains("AnalyticsEvent:purchased_item, shop_type=skin, item_name=" + key, Printed(Launch));
             Assert.True(EncryptedPrefs.LoadEncryptedBool(key, false));
         }
         finally
@@ -245,7 +238,7 @@ public class ServiceTests : GameTest
     public void J31_TitleAfterLevel10PlaysAndShowsTheNextPromotedGame(int level, bool shown)
     {
         EncryptedPrefs.SaveEncryptedInt("CurrentLevel", level);
-        var printed = Printed(Restart);
+        var printed = Printed(Launch);
         Assert.Equal(shown ? 1f : 0f, GameObject.Find("CrossPromotion").GetComponent<CanvasGroup>().alpha);
         Assert.Equal(shown, printed.Contains("[Video] Playing"));
         if (!shown) return;
