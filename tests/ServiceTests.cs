@@ -206,19 +206,22 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void J30_AchievementCheckedAtStartIsSavedAndOpensItsSkin()
+    public void J30_AchievementThatAClearedLevelsScoreFeedsIsSavedAndOpensItsSkinAtTheNextStart()
     {
         var achievements = SettingsObject<AchievementManager>.Instance;
-        var user = SettingsObject<UserDataManager>.Instance;
         achievements.ResetData();
         try
         {
-            user.IncrementGamePlayCount(Math.Max(0, 10 - user.GetTotalGames()));
-            Assert.Contains("AnalyticsEvent:, =TotalGames_ge_10", Printed(achievements.CheckAllAchievements));
-            Assert.Contains("TotalGames_ge_10", EncryptedPrefs.LoadEncryptedObject<SavedAchievements>("AchievementDataKey").UnlockedAchievementKeys);
+            Assert.DoesNotContain("BestScore_ge_1000", Printed(achievements.CheckAllAchievements));
+            StartAt(18);
+            Tap("StartArea");
+            ScoreManager.Instance.Increase(1000);
+            Game.LevelClear();
+            Assert.Contains("AnalyticsEvent:, =BestScore_ge_1000", Printed(achievements.CheckAllAchievements));
+            Assert.Contains("BestScore_ge_1000", EncryptedPrefs.LoadEncryptedObject<SavedAchievements>("AchievementDataKey").UnlockedAchievementKeys);
 
             var skin = Resources.Load<Dralavel.Skin.ShopTable>("Tables/ShopTable").skinList
-                .Single(s => s.MyAchievement != null && s.MyAchievement.Type == Achievement.AchievementType.TotalGames);
+                .Single(s => s.MyAchievement != null && s.MyAchievement.Type == Achievement.AchievementType.BestScore);
             var key = (int)Dralavel.Skin.ShopType.Skin + "_" + skin.UniqueKey;
             Assert.Contains("AnalyticsEvent:purchased_item, shop_type=skin, item_name=" + key, Printed(Launch));
             Assert.True(EncryptedPrefs.LoadEncryptedBool(key, false));

@@ -274,6 +274,7 @@ namespace HyperCasual.StageSystem {
                 {
                     count = SettingsObject<UserDataManager>.Instance.IncrementGamePlayCount(1);
                     SettingsObject<UserDataManager>.Instance.IncrementContinueCount(continueCount);
+                    SettingsObject<UserDataManager>.Instance.AddScore((int)score);
                 }
 
                 if(CoorperateWithAnalyticsManager)

@@ -140,6 +140,16 @@ namespace HyperCasual.User
             SaveData();
         }
 
+        /// <summary>
+        /// Keeps the higher score as best and adds it to the total.
+        /// </summary>
+        public void AddScore(int score)
+        {
+            data.bestScore = Math.Max(data.bestScore, score);
+            data.totalScore += score;
+            SaveData();
+        }
+
         public int GetTotalGames()
         {
             return data.totalGames;
