@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dralavel;
 using HyperCasual.StageSystem;
+using HyperCasual.Storages;
 using UnityEngine;
 using Xunit;
 using EncryptedPrefs = HyperCasual.IOUtility.PlayerPrefs;
@@ -65,6 +66,9 @@ public class PlayTests : GameTest
         Assert.Equal(ActorState.State.Operational, Player.MyState);
         Assert.Equal(2, StageScoreManager.Default.LastPlayStageID);
         Assert.Equal(plays + 1, StageScoreManager.Default.GetScoreSet(2).playCount);
+        // The next start reads the record back from its saved file.
+        var restarted = new StageScoreManager(StageScoreManager.DefaultKey, (pre, next) => pre < next, new KeyValueStoreRepository(ObjectStorage.Default));
+        Assert.Equal(plays + 1, restarted.GetScoreSet(2).playCount);
     }
 
     [Fact]

@@ -176,6 +176,17 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type type) =>
                 type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(f => !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))).Cast<MemberInfo>().ToList();
+            /// <summary>As Unity does, an ISerializationCallbackReceiver hears before it is written and after it is read.</summary>
+            protected override JsonContract CreateContract(Type type)
+            {
+                var contract = base.CreateContract(type);
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
+                {
+                    contract.OnSerializingCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
+                    contract.OnDeserializedCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+                }
+                return contract;
+            }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
             {
                 var p = base.CreateProperty(member, ms);
