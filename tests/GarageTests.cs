@@ -1,5 +1,6 @@
 using System.Linq;
 using Dralavel;
+using HyperCasual.User;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -178,6 +179,29 @@ public class GarageTests : GarageTest
         Assert.True(Prefs.LoadEncryptedBool("0_Cab", false));
         Assert.Equal(1, shop.CurrentSelectItem.Order);
         Assert.Equal(unlocked + 1 + "/5", shop.collectedAmountText.GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void J21_TheGarageAnnouncesASkinItsAchievementJustUnlockedAndUsesItFromTheNotice()
+    {
+        var achievements = HyperCasual.SettingsObject<AchievementManager>.Instance;
+        achievements.ResetData();
+        try
+        {
+            UserDataManager.Instance.IncrementGamePlayCount(System.Math.Max(0, 10 - UserDataManager.Instance.GetTotalGames()));
+            achievements.CheckAllAchievements();
+            Launch();
+            Tap("GarageButton");
+            Assert.True(Shown(PanelType.NewSkinNotify));
+            var description = GameObject.Find("NewSkinDescription").GetComponent<UnityEngine.UI.Text>().text;
+            Tap("UseButton");
+            Assert.False(Shown(PanelType.NewSkinNotify));
+            Assert.Equal(description, Object.FindObjectOfType<SkinShop>().CurrentSelectItem.MyAchievement.GetDescription());
+        }
+        finally
+        {
+            achievements.ResetData();
+        }
     }
 }
 

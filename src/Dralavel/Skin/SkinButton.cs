@@ -57,6 +57,7 @@ namespace Dralavel.Skin
         protected override void OnClick()
         {
             SingletonMonoBehaviour<PanelSwitcher>.Instance.SwitchEvent(PanelType.Shop);
+            SingletonMonoBehaviour<ShopManager>.Instance.ShowNewUnlockedItem();
         }
 
         void Stop()
