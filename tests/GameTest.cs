@@ -17,6 +17,9 @@ public abstract class GameTest
     {
         if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")))
             System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "cargame-tests-" + Guid.NewGuid()));
+        // The stage records an earlier run left in the same folder are not this run's.
+        var records = Path.Combine(System.Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH"), "ObjectStorage");
+        if (Directory.Exists(records)) Directory.Delete(records, true);
     }
 
     protected GameTest() : this(0) { }

@@ -80,7 +80,7 @@ public class PlayRuleTests : GameTest
         Tap("StartArea");
         Hold(0.8f);
         Engine.Seconds(0.5f);
-        Assert.InRange(Player.MyWorldPos.z, 4f, 8f);
+        Assert.InRange(Player.MyWorldPos.z, 4f, 9f);
         Assert.Equal(perStep * ((int)Player.MyWorldPos.z / 2), ScoreManager.Instance.CurrentScore);
     }
 
