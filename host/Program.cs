@@ -82,14 +82,7 @@ static class Program
         }
     }
 
-    /// <summary>A tap handler behind a graphic that takes raycasts, under no canvas group that blocks them.</summary>
-    static bool TakesTaps(Transform t)
-    {
-        var graphic = t.GetComponent<Graphic>();
-        if (graphic == null || !graphic.enabled || !graphic.raycastTarget) return false;
-        if (!t.GetComponents<Behaviour>().Any(b => b.enabled && (b is IPointerClickHandler || b is IPointerDownHandler))) return false;
-        for (var c = t; c != null; c = c.parent)
-            if (c.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts)) return false;
-        return true;
-    }
+    /// <summary>A tap handler that a tap by name reaches.</summary>
+    static bool TakesTaps(Transform t) =>
+        t.GetComponents<Behaviour>().Any(b => b.enabled && (b is IPointerClickHandler || b is IPointerDownHandler)) && EventSystem.Reaches(t.gameObject);
 }

@@ -193,8 +193,11 @@ public class PlayTests : GameTest
         Assert.True(Shown(PanelType.LevelClear));
         Assert.Contains("Level 2\nPassed!", Texts());
         Engine.Seconds(2.5f);
-        Tap("NextButton");
-        Engine.Seconds(1f);
+        // Next tapped twice: the fade it starts takes the second tap.
+        Assert.True(UnityEngine.EventSystems.EventSystem.Tap("NextButton"));
+        Engine.Seconds(0.15f);
+        UnityEngine.EventSystems.EventSystem.Tap("NextButton");
+        Engine.Seconds(1.35f);
         Assert.Equal(2, EncryptedPrefs.LoadEncryptedInt("CurrentLevel", 0));
         Assert.True(Shown(PanelType.Title));
         Assert.Equal(2, LevelManager.Instance.CurrentLevel);

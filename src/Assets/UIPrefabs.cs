@@ -18,8 +18,15 @@ static class UIPrefabs
     [Asset("DralavelPrefabs/uGUI/uGUISpawner")]
     static GameObject UGUISpawner() => Prefab("uGUISpawner", typeof(RectTransform), typeof(Spawner)).gameObject;
 
+    /// <summary>Stretched over the canvas that FadeManager puts it in.</summary>
     [Asset("DralavelPrefabs/uGUI/FadeBackground")]
-    static GameObject FadeBackground() => Prefab("FadeBackground", typeof(ImageParts)).gameObject;
+    static GameObject FadeBackground()
+    {
+        var rect = (RectTransform)Prefab("FadeBackground", typeof(ImageParts)).transform;
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = Vector2.one;
+        return rect.gameObject;
+    }
 
     /// <summary>One coin of the level-clear coin effect (the scene's GetCoinEffect spawns it).</summary>
     [Asset("DralavelPrefabs/uGUI/GetCoin")]

@@ -149,7 +149,7 @@ namespace UnityEngine.EventSystems
 
         static bool Press(string objectName, Vector2 delta, int n)
         {
-            var go = current == null ? null : Engine.SceneObjects().Where(g => g.name == objectName && TakesRaycasts(g)).Skip(n - 1).FirstOrDefault();
+            var go = current == null ? null : Engine.SceneObjects().Where(g => g.name == objectName && Reaches(g)).Skip(n - 1).FirstOrDefault();
             if (go == null) return false;
             Input.TouchDown();
             var data = new PointerEventData { position = go.transform.position };
@@ -174,6 +174,28 @@ namespace UnityEngine.EventSystems
             Input.TouchUp();
             return true;
         }
+
+        /// <summary>A tap at the object's position reaches it, as Unity's graphic raycaster gives a tap to the topmost
+        /// graphic there: the object takes raycasts and no graphic that takes them, drawn after it (later in its canvas's
+        /// hierarchy or in a canvas drawn later) and not its own child, covers that position. The scene lays nothing out
+        /// (each rect keeps its default size at its parent's centre), so only a graphic stretched between its anchors, as
+        /// a full-screen background is, is known to cover a place.</summary>
+        public static bool Reaches(GameObject go)
+        {
+            if (!TakesRaycasts(go)) return false;
+            var drawn = Engine.SceneObjects().Where(g => g.transform.parent == null).SelectMany(g => Drawn(g.transform)).ToList();
+            return !drawn.Skip(drawn.IndexOf(go.transform) + 1).Any(t => !t.IsChildOf(go.transform) && TakesRaycasts(t.gameObject)
+                && t is RectTransform r && r.anchorMin != r.anchorMax && Covers(r, go.transform.position));
+        }
+
+        static bool Covers(RectTransform r, Vector2 p)
+        {
+            Vector2 min = r.TransformPoint(r.rect.min), max = r.TransformPoint(r.rect.max);
+            return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y;
+        }
+
+        /// <summary>The object and its children in the order they are drawn.</summary>
+        static IEnumerable<Transform> Drawn(Transform t) => new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Drawn(t.GetChild(i))));
 
         /// <summary>A raycast hits an enabled Graphic with raycastTarget under no CanvasGroup that blocks raycasts.</summary>
         static bool TakesRaycasts(GameObject go)
