@@ -109,11 +109,8 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>One finger, set by the host or a test through Input.TouchDown/TouchUp.</summary>
@@ -132,14 +129,14 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => touch.HasValue && touch.Value.phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => touch.HasValue && touch.Value.phase == TouchPhase.Ended;
 
-        public static void TouchDown() => touch = new Touch { position = TouchPosition, phase = TouchPhase.Began, tapCount = 1 };
-        public static void TouchUp() { if (touch.HasValue) touch = new Touch { position = TouchPosition, phase = TouchPhase.Ended, tapCount = 1 }; }
+        public static void TouchDown() => touch = new Touch { position = TouchPosition, phase = TouchPhase.Began };
+        public static void TouchUp() { if (touch.HasValue) touch = new Touch { position = TouchPosition, phase = TouchPhase.Ended }; }
         internal static void Reset() => touch = null;
         internal static void EndFrame()
         {
             if (!touch.HasValue) return;
             if (touch.Value.phase == TouchPhase.Ended) touch = null;
-            else touch = new Touch { position = TouchPosition, phase = TouchPhase.Stationary, tapCount = 1 };
+            else touch = new Touch { position = TouchPosition, phase = TouchPhase.Stationary };
         }
     }
 
