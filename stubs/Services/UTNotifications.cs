@@ -1,5 +1,5 @@
 // Stand-in for the UTNotifications SDK: the Manager of local notifications (allowed; scheduled ones are kept and printed;
-// cancel and hide remove them) and the sample Popup menu (keeps its items).
+// cancel and hide remove them) and the sample Popup menu.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,11 +60,8 @@ namespace UTNotifications
 
     public class Popup : MonoBehaviour
     {
-        public readonly List<KeyValuePair<string, UnityAction>> Items = new List<KeyValuePair<string, UnityAction>>();
-
         public void AddItem(string label, UnityAction action)
         {
-            Items.Add(new KeyValuePair<string, UnityAction>(label, action));
         }
     }
 }

@@ -35,12 +35,10 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
     }
 
     public static class Engine
@@ -57,7 +55,6 @@ namespace UnityEngine
         static int assetDepth, loadingDepth;
         static string sceneToLoad;
         static bool initialized;
-        internal static float levelLoadTime;
         public static string ActiveScene { get; private set; } = "";
 
         internal static bool BuildingAsset => assetDepth > 0;
@@ -107,7 +104,6 @@ namespace UnityEngine
             var builder = Marked<SceneAttribute>().FirstOrDefault(m => m.attr.Name == name).method
                 ?? throw new ArgumentException("No scene named " + name);
             ActiveScene = name;
-            levelLoadTime = Time.time;
             loadingDepth++;
             try { builder.Invoke(null, null); }
             finally { EndLoading(); }
@@ -299,31 +295,24 @@ namespace UnityEngine
         public static Object Load(string path) => (Object)Engine.LoadAsset(path, null);
         public static Object Load(string path, Type type) => (Object)Engine.LoadAsset(path, type);
         public static T Load<T>(string path) where T : Object => (T)Engine.LoadAsset(path, typeof(T));
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
     public class TextAsset : Object
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
-        public int buildIndex => 0;
     }
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.RequestScene(sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(Engine.ActiveScene);
         public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
     }
 }

@@ -118,7 +118,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (var req in new[] { r.m_Type0, r.m_Type1 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             if (typeof(Transform).IsAssignableFrom(type))
             {

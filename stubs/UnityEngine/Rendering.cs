@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public void SetTexture(string property, Texture value) => properties[property] = value;
-        public Texture GetTexture(string property) => properties.TryGetValue(property, out var v) ? (Texture)v : null;
     }
 
     public class Renderer : Component
@@ -90,17 +89,12 @@ namespace UnityEngine
             }
             set { shared = (Material[])value.Clone(); instanced = true; }
         }
-        public Material material { get => materials.FirstOrDefault(); set { sharedMaterial = value; instanced = true; } }
+        public Material material => materials.FirstOrDefault();
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             block = new MaterialPropertyBlock();
             foreach (var p in properties.properties) block.properties[p.Key] = p.Value;
-        }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.properties.Clear();
-            if (block != null) foreach (var p in block.properties) dest.properties[p.Key] = p.Value;
         }
 
         /// <summary>World axis-aligned box around the MeshFilter's mesh, else around a unit cube at the transform.</summary>
