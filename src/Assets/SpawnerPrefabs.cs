@@ -369,7 +369,7 @@ static class SpawnerPrefabs
     static Component Praise()
     {
         var praise = Tracking<PraiseEffect>("PraiseEffect");
-        var phrase = GarageParts.Parts<TextParts>("Phrase", praise.transform);
+        var phrase = GarageParts.Curves(MainScene.Ui<TextParts>("Phrase", praise.transform));
         phrase.GetComponent<UnityEngine.UI.Text>().text = "PERFECT!";
         return praise.Set("phraseText", phrase).Set("billboard", phrase.gameObject.AddComponent<Billboard>());
     }

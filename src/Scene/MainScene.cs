@@ -263,10 +263,10 @@ public static class MainScene
         return block;
     }
 
-    static KagayakiEffect Kagayaki(Transform parent)
+    internal static KagayakiEffect Kagayaki(Transform parent, string imageName = "KagayakiImage")
     {
         var effect = Ui<KagayakiEffect>("Kagayaki", parent);
-        Ui<ImageParts>("KagayakiImage", effect.transform);
+        Ui<ImageParts>(imageName, effect.transform);
         return effect;
     }
 
@@ -287,9 +287,10 @@ public static class MainScene
         return effect;
     }
 
-    /// <summary>A button: the part that takes the tap, its image (which the press moves) and its label.</summary>
-    static T Button<T>(string name, Transform parent, string key) where T : ButtonParts =>
-        Button<T, ImageParts>(name, parent, key, name + "Image").button;
+    /// <summary>A button: the part that takes the tap, its image (which the press moves; named after the button
+    /// unless named here) and its label.</summary>
+    internal static T Button<T>(string name, Transform parent, string key, string imageName = null) where T : ButtonParts =>
+        Button<T, ImageParts>(name, parent, key, imageName ?? name + "Image").button;
 
     static (T button, I image) Button<T, I>(string name, Transform parent, string key, string imageName) where T : ButtonParts where I : ImageParts
     {
@@ -300,7 +301,7 @@ public static class MainScene
         return (button, image);
     }
 
-    static void OnClick(ButtonParts button, UnityAction action)
+    internal static void OnClick(ButtonParts button, UnityAction action)
     {
         var onClick = new UnityEvent();
         onClick.AddListener(action);

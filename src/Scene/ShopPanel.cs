@@ -3,10 +3,12 @@ using UnityEngine;
 using Dralavel;
 using Dralavel.Skin;
 using static GarageParts;
+using static MainScene;
 
 /// <summary>
 /// The Main scene's Shop panel: the garage (skin pages, show room, colour buttons, random unlock, coins by ad,
-/// decide and back) and the coin shop, with the fields and the button handlers the inspector sets.
+/// decide and back) and the coin shop, with the fields and the button handlers the inspector sets and the
+/// linear tween curves it leaves on the parts.
 /// The scene sets what lies outside the panel: SkinShop.playerModel, and the Game panel's
 /// TapAndHoldOperationViewer when it is built after this panel.
 /// </summary>
@@ -20,16 +22,16 @@ public static class ShopPanel
         var showRoom = BuildShowRoom();
         var garagePanel = BuildGaragePanel(showRoom);
         var coinShop = BuildCoinShop();
-        var garage = Ui("Garage", null).AddComponent<Garage>().Set("garagePanel", garagePanel).Set("showRoom", showRoom);
+        var garage = Obj("Garage", null, typeof(RectTransform), typeof(Garage)).GetComponent<Garage>().Set("garagePanel", garagePanel).Set("showRoom", showRoom);
         garagePanel.transform.SetParent(garage.transform, false);
         showRoom.transform.SetParent(garage.transform, false);
         coinShop.transform.SetParent(garage.transform, false);
 
-        var panel = Ui("ShopPanel", canvas).AddComponent<Dralavel.Skin.ShopPanel>();
+        var panel = Ui<Dralavel.Skin.ShopPanel>("ShopPanel", canvas);
         panel.panelType = PanelType.Shop;
         panel.Set("tutorial", canvas.GetComponentInChildren<TapAndHoldOperationViewer>(true)).Set("garage", garage);
         garage.transform.SetParent(panel.transform, false);
-        return panel.gameObject;
+        return LinearParts(panel).gameObject;
     }
 
     static ShowRoom BuildShowRoom()
@@ -44,91 +46,93 @@ public static class ShopPanel
 
     static GaragePanel BuildGaragePanel(ShowRoom showRoom)
     {
-        var garagePanel = Ui("GaragePanel", null).AddComponent<GaragePanel>();
+        var garagePanel = Obj("GaragePanel", null, typeof(RectTransform), typeof(GaragePanel)).GetComponent<GaragePanel>();
         var ui = garagePanel.transform;
-        var coinEffect = Parts<GetCoinEffect>("CoinEffect", ui);
+        var coinEffect = Ui<GetCoinEffect>("CoinEffect", ui);
         coinEffect.GetComponent<Spawner>().Set("prefab", Resources.Load<GameObject>("Garage/Coin"));
 
-        var unlockButton = Button<UnlockRandomButton>("UnlockRandomButton", ui, garagePanel.OnTapRandomUnlock);
+        var unlockButton = Button<UnlockRandomButton>("UnlockRandomButton", ui, null, "Image");
+        OnClick(unlockButton, garagePanel.OnTapRandomUnlock);
         Label("Label", unlockButton.transform, "skin.get");
-        unlockButton.Set("priceText", Parts<TextParts>("Price", unlockButton.transform))
-            .Set("kagayakiEffect", Kagayaki(unlockButton.transform)).Set("guardImage", Parts<ImageParts>("Guard", unlockButton.transform));
-        Button<ButtonParts>("MovieButton", ui, garagePanel.OnTapMovie);
-        Button<ButtonParts>("BackButton", ui, () =>
+        unlockButton.Set("priceText", Ui<TextParts>("Price", unlockButton.transform))
+            .Set("kagayakiEffect", Kagayaki(unlockButton.transform, "Shine")).Set("guardImage", Ui<ImageParts>("Guard", unlockButton.transform));
+        OnClick(Button<ButtonParts>("MovieButton", ui, null, "Image"), garagePanel.OnTapMovie);
+        OnClick(Button<ButtonParts>("BackButton", ui, null, "Image"), () =>
         {
             PanelSwitcher.Instance.SwitchEvent(PanelType.Title);
             PanelSwitcher.Instance.ShowEvent(PanelType.Game);
         });
-        var tapGuard = Parts<ImageParts>("TapGuard", ui);
+        var tapGuard = Ui<ImageParts>("TapGuard", ui);
         tapGuard.gameObject.SetActive(false);
-        var showRoomGuard = Parts<ImageParts>("ShowRoomGuard", ui);
+        var showRoomGuard = Ui<ImageParts>("ShowRoomGuard", ui);
         showRoomGuard.gameObject.SetActive(false);
         showRoom.Set("guardWindow", showRoomGuard);
 
-        var skinList = Ui("SkinList", ui).AddComponent<SkinList>();
+        var skinList = Ui<SkinList>("SkinList", ui);
         var list = skinList.transform;
         // A page per group side by side in the content, one view wide each; ScrollSnap pages only across.
-        var pages = Ui("SkinPages", list).AddComponent<ScrollSnap>();
+        var pages = Ui<ScrollSnap>("SkinPages", list);
         pages.vertical = false;
-        var groupList = Ui("SkinGroupList", pages.transform).AddComponent<SkinGroupList>();
+        var groupList = Ui<SkinGroupList>("SkinGroupList", pages.transform);
         ((RectTransform)pages.transform).sizeDelta = new Vector2(1080f, 800f);
         ((RectTransform)groupList.transform).sizeDelta = new Vector2(1080f * System.Enum.GetValues(typeof(GroupType)).Length, 800f);
         pages.content = (RectTransform)groupList.transform;
 
         // The Special page holds items placed in the scene, one per skin of its table; SkinGroupList shows it.
-        var special = Ui("SpecialSkinGroup", list, false).AddComponent<SpecialSkinGroup>();
+        var special = Ui<SpecialSkinGroup>("SpecialSkinGroup", list);
+        special.gameObject.SetActive(false);
         int specialCount = Resources.Load<SkinTable>("Tables/SpecialSkinTable").SkinCount;
         special.Set("prepareItemList", Enumerable.Range(0, specialCount).Select(i =>
         {
             var item = NewCarItem<SpecialCarItem>("SpecialCarItem" + i, special.transform);
-            return item.Set("backLight", Parts<ImageParts>("BackLight", item.transform));
+            return item.Set("backLight", Ui<ImageParts>("BackLight", item.transform));
         }));
 
-        var tabDot = Parts<TabDot>("TabDot", list);
+        var tabDot = Ui<TabDot>("TabDot", list);
         tabDot.Set("spawner", tabDot.gameObject.AddComponent<Spawner>().Set("prefab", Resources.Load<GameObject>("Garage/Dot")));
-        var colorButtons = Ui("ColorButtons", list).AddComponent<ColorButtonSpawner>().Set("prefab", Resources.Load<GameObject>("Garage/ColorChangeButton"));
-        var newColorButton = Button<NewColorButton>("NewColorButton", list);
+        var colorButtons = Ui<ColorButtonSpawner>("ColorButtons", list).Set("prefab", Resources.Load<GameObject>("Garage/ColorChangeButton"));
+        var newColorButton = Button<NewColorButton>("NewColorButton", list, null, "Image");
         Label("Label", newColorButton.transform, "skin.newcolor");
-        newColorButton.Set("skinList", skinList).Set("kagayakiEffect", Kagayaki(newColorButton.transform));
-        Button<ButtonParts>("DecideButton", list, skinList.OnDecide);
+        newColorButton.Set("skinList", skinList).Set("kagayakiEffect", Kagayaki(newColorButton.transform, "Shine"));
+        OnClick(Button<ButtonParts>("DecideButton", list, null, "Image"), skinList.OnDecide);
 
         groupList.Set("skinList", skinList).Set("scrollSnap", pages).Set("tabDot", tabDot).Set("tapGuardWindow", tapGuard)
             .Set("unlockRandomButton", unlockButton).Set("specialSkinGroup", special)
             .Set("spawner", groupList.gameObject.AddComponent<Spawner>().Set("prefab", Resources.Load<GameObject>("Garage/SkinGroup")));
         skinList.Set("skinGroupList", groupList).Set("showRoom", showRoom).Set("colorButtonSpawner", colorButtons).Set("newColorButton", newColorButton);
-        return garagePanel.Set("currentCoinText", Parts<CurrentCoinText>("CoinText", ui)).Set("skinList", skinList)
+        return garagePanel.Set("currentCoinText", Ui<CurrentCoinText>("CoinText", ui)).Set("skinList", skinList)
             .Set("unlockRandomButton", unlockButton).Set("coinEffect", coinEffect);
     }
 
     /// <summary>The coin shop: the skin shop with its tab and items, the purchase dialog and the warning.</summary>
     static ShopManager BuildCoinShop()
     {
-        var manager = Ui("CoinShop", null).AddComponent<ShopManager>();
+        var manager = Obj("CoinShop", null, typeof(RectTransform), typeof(ShopManager)).GetComponent<ShopManager>();
         // Shop.Awake names its tab, so the tab (and its label) wakes first.
-        var tab = Parts<ShopTab>("ShopTab", null);
-        Parts<TextParts>("Name", tab.transform);
-        var shop = Ui("SkinShop", manager.transform).AddComponent<SkinShop>();
+        var tab = Ui<ShopTab>("ShopTab", null);
+        Ui<TextParts>("Name", tab.transform);
+        var shop = Ui<SkinShop>("SkinShop", manager.transform);
         tab.transform.SetParent(shop.transform, false);
         shop.shopType = ShopType.Skin;
-        shop.collectedAmountText = Parts<TextParts>("Collected", shop.transform);
-        var page = Parts<ImageParts>("Page", shop.transform);
-        Ui("Items", page.transform).AddComponent<Spawner>().Set("prefab", Resources.Load<GameObject>("Garage/SkinItem"));
+        shop.collectedAmountText = Ui<TextParts>("Collected", shop.transform);
+        var page = Ui<ImageParts>("Page", shop.transform);
+        Ui<Spawner>("Items", page.transform).Set("prefab", Resources.Load<GameObject>("Garage/SkinItem"));
         shop.Set("shopTable", Resources.Load<ShopTable>("Tables/ShopTable")).Set("background", page);
 
-        var dialog = Ui("PurchaseDialog", manager.transform).AddComponent<PurchaseDialog>();
-        var coinType = Ui("CoinType", dialog.transform);
-        var achievementType = Ui("AchievementType", dialog.transform);
-        var gauge = Parts<GaugeParts>("Gauge", achievementType.transform);
-        gauge.Set("fillArea", Parts<ImageParts>("Fill", gauge.transform)).Set("progressText", Parts<TextParts>("Progress", gauge.transform));
-        dialog.Set("messageText", Parts<TextParts>("Message", dialog.transform)).Set("thumbnail", Parts<ImageParts>("Thumbnail", dialog.transform))
-            .Set("priceText", Parts<TextParts>("Price", coinType.transform)).Set("gauge", gauge)
+        var dialog = Ui<PurchaseDialog>("PurchaseDialog", manager.transform);
+        var coinType = Obj("CoinType", dialog.transform);
+        var achievementType = Obj("AchievementType", dialog.transform);
+        var gauge = Ui<GaugeParts>("Gauge", achievementType.transform);
+        gauge.Set("fillArea", Ui<ImageParts>("Fill", gauge.transform)).Set("progressText", Ui<TextParts>("Progress", gauge.transform));
+        dialog.Set("messageText", Ui<TextParts>("Message", dialog.transform)).Set("thumbnail", Ui<ImageParts>("Thumbnail", dialog.transform))
+            .Set("priceText", Ui<TextParts>("Price", coinType.transform)).Set("gauge", gauge)
             .Set("coinType", coinType.transform).Set("achievementType", achievementType.transform);
-        Button<ButtonParts>("PurchaseButton", coinType.transform, dialog.OnTapPurchaseButton);
-        Button<ButtonParts>("PurchaseCancelButton", dialog.transform, manager.OnTapCancel);
+        OnClick(Button<ButtonParts>("PurchaseButton", coinType.transform, null, "Image"), dialog.OnTapPurchaseButton);
+        OnClick(Button<ButtonParts>("PurchaseCancelButton", dialog.transform, null, "Image"), manager.OnTapCancel);
 
-        var warning = Ui("WarningDialog", manager.transform).AddComponent<Dialog>();
-        warning.Set("messageText", Parts<TextParts>("Message", warning.transform));
-        Button<ButtonParts>("WarningOkButton", warning.transform, warning.Hide);
+        var warning = Ui<Dialog>("WarningDialog", manager.transform);
+        warning.Set("messageText", Ui<TextParts>("Message", warning.transform));
+        OnClick(Button<ButtonParts>("WarningOkButton", warning.transform, null, "Image"), warning.Hide);
         return manager.Set("warningDialog", warning);
     }
 }
