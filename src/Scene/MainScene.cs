@@ -153,7 +153,7 @@ public static class MainScene
 
     // The player's car: the provider and the parts it requires, tail lamps, tyre marks and effects.
     // The model comes from the current skin (PlayerModel.Prepare). The colliders of the near-miss area
-    // and the barrier stay off this hierarchy: PlayerCollider takes the first collider under it, the model's.
+    // and the barrier stay off this hierarchy; PlayerCollider takes the current model's collider.
     static PlayerProvider BuildPlayer()
     {
         var go = Obj("Player", null, typeof(PlayerProvider), typeof(PlayerCollider));
