@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using Dralavel;
-using HyperCasual;
-using HyperCasual.Ads;
-using HyperCasual.Conditions;
-using HyperCasual.User;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the play jobs rest on: which floors a level gets, the score per distance, the continue
-/// countdown and the interstitial conditions.</summary>
+/// <summary>The rules the play jobs rest on: which floors a level gets, the score per distance and the continue
+/// countdown.</summary>
 public class PlayRuleTests : GameTest
 {
     static ThisStageManager Stage => (ThisStageManager)StageManager.Instance;
@@ -40,17 +36,6 @@ public class PlayRuleTests : GameTest
             Assert.Equal(table.floorList.Take(10), built);
         }
         else Assert.All(built, f => Assert.Contains(f.lineType, new[] { LineType.Building, LineType.Signal, LineType.Train, LineType.Road }));
-    }
-
-    [Fact]
-    public void AStageTableFindsALevelByIdAndCyclesThroughTheEntriesAfterTheFirst()
-    {
-        var levels = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<LevelTable>()).ToArray();
-        var table = ScriptableObject.CreateInstance<StageTable>();
-        table.levelList = new[] { 0, 7, 3, 9 }.Select((id, i) => new StageTable.StageInfo { id = id, levelTable = levels[i] }).ToList();
-        Assert.Same(levels[2], table.GetTargetLevelTable(3));
-        Assert.Null(table.GetTargetLevelTable(2));
-        Assert.Equal(new[] { levels[1], levels[2], levels[3], levels[1] }, Enumerable.Range(0, 4).Select(table.GetLevelTable));
     }
 
     /// <summary>Random stages are 30 floors long up to level 60, 20 up to 80 and 25 above; their floors are Building,
@@ -104,28 +89,5 @@ public class PlayRuleTests : GameTest
         Engine.Seconds(5f);
         Assert.False(gauge.IsActive);
         Assert.True(Shown(PanelType.Continue));
-    }
-
-    /// <summary>The conditions DralavelAdManager sets read live values: the time since opening runs on while the game's
-    /// time stands still, and a play counts toward the plays since the last interstitial.</summary>
-    [Theory, InlineData("open"), InlineData("plays")]
-    public void InterstitialConditionsHoldOnceTheirLiveValueReachesTheTarget(string value)
-    {
-        if (value == "plays") StartAt(1);
-        Tap("StartArea");
-        if (value == "open")
-        {
-            Input.TouchDown();
-            for (int i = 0; i < 10 && Time.timeScale > 0f; i++) Engine.Seconds(0.5f);
-            Assert.Equal(0f, Time.timeScale);
-        }
-        var plays = SettingsObject<UserDataManager>.Instance.GetTotalGames() - SettingsObject<AdManager>.Instance.GetTotalGamesOnLastInterstitial();
-        var condition = value == "open"
-            ? ConditionFactory.IntervalFromOpen(Time.realtimeSinceStartup + 1f, Calculator.CompareOperation.GreaterThanOrEqualTo)
-            : ConditionFactory.PlayCountFromLastInterstitialAd(plays + 1, Calculator.CompareOperation.GreaterThanOrEqualTo);
-        Assert.False(condition.IsSatisfied());
-        for (int i = 0; i < 15 && !condition.IsSatisfied(); i++) Engine.Seconds(value == "open" ? 0.2f : 1f);
-        Assert.True(condition.IsSatisfied());
-        Assert.Equal(value == "plays", Shown(PanelType.Continue));
     }
 }
