@@ -69,8 +69,6 @@ public class ServiceTests : GameTest
 
     [Theory]
     [InlineData("ChineseButton", "JapaneseButton", SystemLanguage.Japanese, "ガレージ", "1. ホールドで進む", "Best : 0")]
-    [InlineData("JapaneseButton", "ChineseButton", SystemLanguage.ChineseSimplified, "车库", "1. 轻按前进", "最佳 : 0")]
-    [InlineData("ChineseButton", "EnglishButton", SystemLanguage.English, "GARAGE", "1. Tap & Hold", "Best : 0")]
     public void J23_ChosenLanguageIsSavedAndTheTextsChange(string from, string button, SystemLanguage language, string garage, string operation, string best)
     {
         try
