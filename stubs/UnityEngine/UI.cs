@@ -183,7 +183,8 @@ namespace UnityEngine.EventSystems
         public static bool Reaches(GameObject go)
         {
             if (!TakesRaycasts(go)) return false;
-            var drawn = Engine.SceneObjects().Where(g => g.transform.parent == null).SelectMany(g => Drawn(g.transform)).ToList();
+            // The active objects in the order they are drawn: the roots in turn, each depth first.
+            var drawn = Engine.SceneObjects().Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).ToList();
             return !drawn.Skip(drawn.IndexOf(go.transform) + 1).Any(t => !t.IsChildOf(go.transform) && TakesRaycasts(t.gameObject)
                 && t is RectTransform r && r.anchorMin != r.anchorMax && Covers(r, go.transform.position));
         }
@@ -193,9 +194,6 @@ namespace UnityEngine.EventSystems
             Vector2 min = r.TransformPoint(r.rect.min), max = r.TransformPoint(r.rect.max);
             return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y;
         }
-
-        /// <summary>The object and its children in the order they are drawn.</summary>
-        static IEnumerable<Transform> Drawn(Transform t) => new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Drawn(t.GetChild(i))));
 
         /// <summary>A raycast hits an enabled Graphic with raycastTarget under no CanvasGroup that blocks raycasts.</summary>
         static bool TakesRaycasts(GameObject go)
