@@ -1,5 +1,7 @@
 using System;
 using HyperCasual;
+using HyperCasual.StageSystem;
+using HyperCasual.Storages;
 using HyperCasual.User;
 using Xunit;
 using EncryptedPrefs = HyperCasual.IOUtility.PlayerPrefs;
@@ -43,5 +45,34 @@ public class FrameworkRuleTests : GameTest
         EncryptedPrefs.DeleteEncryptedKey("TestKey");
         Assert.Equal(7, EncryptedPrefs.LoadEncryptedInt("TestKey", 7));
         Assert.Null(EncryptedPrefs.LoadEncryptedObject<UserDataManager.VirtualCoin>("TestKey"));
+    }
+
+    [Fact]
+    public void ALowerIsBetterStageTakesItsFirstClearAsBestAfterTheStartRecordedIt()
+    {
+        var stages = StageScoreManagers.CreateLowerIsBetter("LowerIsBetter");
+        stages.CoorperateWithUserDataManager = stages.CoorperateWithAnalyticsManager = false;
+        stages.StartStage(1);
+        stages.Success(1, 80, 0);
+        stages.Success(1, 90, 0);
+        Assert.Equal(80, stages.GetBestScore(1));
+    }
+
+    [Serializable] class FirstRecord : StorageableObject { public int value; }
+    [Serializable] class SecondRecord : StorageableObject { public int value; }
+
+    [Fact]
+    public void StoredTextCanBecomeNullAndEachKindOfStoredObjectKeepsItsOwnFile()
+    {
+        var store = AutoOverwriteValueStore.Default;
+        store.Set("Text", "a");
+        Assert.True(store.Set<string>("Text", null));
+        Assert.Null(store.Get<string>("Text"));
+
+        new FirstRecord { value = 1 }.Save();
+        new SecondRecord { value = 2 }.Save();
+        var first = new FirstRecord();
+        first.Load();
+        Assert.Equal(1, first.value);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using HyperCasual;
+using HyperCasual.Consent;
 using HyperCasual.Notification;
 using HyperCasual.RemoteConfig;
 using HyperCasual.Store.Purchase;
@@ -125,5 +126,18 @@ public class ServiceRuleTests : GameTest
             System.Environment.SetEnvironmentVariable("REMOTE_CONFIG_FILE", null);
             File.Delete(file);
         }
+    }
+
+    /// <summary>The game decides no consent; the AppLovin checker is decided once the SDK says its rules do not apply.</summary>
+    [Fact]
+    public void ConsentIsUndecidedInTheManagerAndDecidedWhereTheSdkSaysRulesDoNotApply()
+    {
+        Assert.False(SettingsObject<ConsentManager>.Instance.IsDecided);
+        bool? finished = null;
+        ApplovinConsentChecker.Instance.Init(ok => finished = ok);
+        typeof(MaxSdkCallbacks).GetMethod("SdkInitialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(null, new object[] { new MaxSdkBase.SdkConfiguration { ConsentDialogState = MaxSdkBase.ConsentDialogState.DoesNotApply } });
+        Assert.True(finished);
+        Assert.True(ApplovinConsentChecker.Instance.IsDecided());
     }
 }

@@ -50,8 +50,8 @@ namespace HyperCasual.Ads
 
         public event OnFailedHandler OnBannerFailed;
         /// <summary>
-        /// Both flags are cleared before DestroyBanner is called, so an override that checks
-        /// IsBannerLoaded will skip its network destroy call here.
+        /// Both flags are cleared before DestroyBanner is called, which destroys the failed
+        /// banner.
         /// </summary>
         protected void EmitBannerFailedEvent(string unitId, string error)
         {

@@ -126,14 +126,10 @@ namespace HyperCasual.Ads
 
         public override void DestroyBanner()
         {
-            // The network destroy call happens only while a banner is flagged as loaded. The
-            // failure path clears the flag first, so it skips this call.
-            if (IsBannerLoaded)
-            {
-                MaxSdkAndroid.DestroyBanner(BannerId);
-                IsBannerLoaded = false;
-                IsBannerShown = false;
-            }
+            // A banner still loading or failed to load is destroyed too, so it cannot show later.
+            MaxSdkAndroid.DestroyBanner(BannerId);
+            IsBannerLoaded = false;
+            IsBannerShown = false;
         }
 
         public override void InitInterstitial()

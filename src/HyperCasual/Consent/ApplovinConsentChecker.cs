@@ -62,7 +62,7 @@ namespace HyperCasual.Consent {
                         }
                         break;
                     case MaxSdkBase.ConsentDialogState.DoesNotApply:
-                        PlayerPrefs.SetInt(KeyForSensitivity, (int)Ternary.True);
+                        PlayerPrefs.SetInt(KeyForSensitivity, (int)Ternary.False);
                         PlayerPrefs.Save();
                         finished(true);
                         break;

@@ -52,7 +52,7 @@ namespace HyperCasual.Consent
         private UnityTimeSpan timeoutSpan = UnityTimeSpan.CreateFromTotalSeconds(10);
 
         [NonSerialized]
-        private ConsentData _consent;
+        private ConsentData _consent = new ConsentData();
 
         [NonSerialized]
         private ConsentDialog dialog;

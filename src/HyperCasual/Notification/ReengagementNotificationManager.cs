@@ -428,8 +428,9 @@ namespace HyperCasual.Notification
         {
             reengagementConfig = null;
             // Cleared first, so a reload leaves no scheduling hooked to an old config. The
-            // listener is added again only if the new config has valid entries.
+            // listeners are added again only if the new config has valid entries.
             ApplicationStatusDetector.Instance.OnSuspend.RemoveListener(ScheduleReengagementNotifications);
+            ApplicationStatusDetector.Instance.OnResume.RemoveListener(HideAndCancelReengagementNotifications);
 
             // Debug.isDebugBuild is also true in the editor, so DefaultJson mode skips the remote
             // fetch there too.
@@ -470,7 +471,7 @@ namespace HyperCasual.Notification
             {
                 reengagementConfig = config;
                 ApplicationStatusDetector.Instance.OnSuspend.AddListener(ScheduleReengagementNotifications);
-                ApplicationStatusDetector.Instance.OnResume.AddListener(_ => HideAndCancelReengagementNotifications());
+                ApplicationStatusDetector.Instance.OnResume.AddListener(HideAndCancelReengagementNotifications);
 
                 InitUTNotifications(() => Manager.Instance.SetPushNotificationsEnabled(true));
             }
@@ -515,6 +516,11 @@ namespace HyperCasual.Notification
 
             IOUtility.PlayerPrefs.SaveEncryptedInt(ReengagementRemoteConfigKey, id);
             ShowLogFormat("Schedule and save {0} notifications in total.", id);
+        }
+
+        private void HideAndCancelReengagementNotifications(TimeSpan suspended)
+        {
+            HideAndCancelReengagementNotifications();
         }
 
         private void HideAndCancelReengagementNotifications()

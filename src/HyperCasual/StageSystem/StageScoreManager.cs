@@ -212,7 +212,8 @@ namespace HyperCasual.StageSystem {
         }
         /// <summary>
         /// Records a clear and returns true only when the score beats the stored best under
-        /// isBetterScore; a first clear always stores the score as best but returns false.
+        /// isBetterScore, or is the first clear of a started or failed stage; a first clear always
+        /// stores the score as best, and returns false when nothing was recorded before.
         /// </summary>
         public bool Success(int stageId,long score,int continueCount)
         {
@@ -236,8 +237,9 @@ namespace HyperCasual.StageSystem {
                     scoreSet.isStartStageCalled = false;
 
                     // isBetterScore gets (stored best, new score); the default is
-                    // higher-is-better, e.g. best 120 and score 150 gives true.
-                    if(isBetterScore(scoreSet.bestScore,score))
+                    // higher-is-better, e.g. best 120 and score 150 gives true. A record left by
+                    // StartStage or Fail holds no best yet, so its first clear sets one.
+                    if(scoreSet.clearCount == 1 || isBetterScore(scoreSet.bestScore,score))
                     {
                         scoreSet.bestScore = score;
                         isBestScore = true;

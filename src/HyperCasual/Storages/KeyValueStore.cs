@@ -101,7 +101,7 @@ namespace HyperCasual.Storages {
             // Primitives and strings are stored as their ToString text, others as JSON; Get must
             // use the same type to read back.
             if(typeof(T).IsPrimitive || typeof(T) == typeof(string)) {
-                keyValues[key] = value.ToString();
+                keyValues[key] = value?.ToString();
             } else {
                 keyValues[key] = JsonUtility.ToJson(value);
             }

@@ -10,11 +10,11 @@ namespace HyperCasual.Storages {
         }
 
         public void Save() {
-            ObjectStorage.Default.Save<StorageableObject>(this);
+            ObjectStorage.Default.Save(GetType().FullName, this);
         }
 
         public void Load() {
-            ObjectStorage.Default.Overwrite<StorageableObject>(this);
+            ObjectStorage.Default.Overwrite(GetType().FullName, this);
         }
     }
 

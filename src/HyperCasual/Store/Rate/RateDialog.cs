@@ -125,7 +125,7 @@ namespace HyperCasual.Store.Rate
 
 		public void OnPointerUpAtStar(int index)
 		{
-			if (!isAvailable)
+			if (!isAvailable || !isSelecting)
 				return;
 
 			isSelecting = false;

@@ -200,9 +200,8 @@ namespace HyperCasual.User.UI
                 }
                 else
                 {
-                    // The vertical branch passes -ratio, which for any nonzero ratio is below the
-                    // 0 to 1 range of normalizedPosition.
-                    position = new Vector2(0f, -ratio);
+                    // The first skin is at the top, where the vertical normalizedPosition is 1.
+                    position = new Vector2(0f, 1f - ratio);
                 }
 
                 scroll.normalizedPosition = position;
