@@ -24,13 +24,13 @@ public class FanMaker : MeshMaker
         // uScrollSpeed.
         if (offset % 2 == 1)
         {
-            uvs.Add(new Vector2(0, xoffset));
             xoffset += (currentPos - prevPos).magnitude / uScrollSpeed;
+            uvs.Add(new Vector2(0, xoffset));
         }
         else
         {
-            uvs.Add(new Vector2(0, xoffset));
             xoffset += (currentPos - prevPos).magnitude / uScrollSpeed;
+            uvs.Add(new Vector2(0, xoffset));
         }
 
         // Winding is reversed for counter-clockwise fans so faces stay pointing the same way.
@@ -64,6 +64,11 @@ public class FanMaker : MeshMaker
         
         uvs.Add(new Vector2(1, 0));
         uvs.Add(new Vector2(0, 0));
+        // The mesh of an earlier MakeMesh (a pooled maker used again) is released first.
+        if (mesh != null)
+        {
+            Destroy(mesh);
+        }
         mesh = new Mesh();
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using UnityEngine;
 using HyperCasual;
 using HyperCasual.User;
 using Xunit;
@@ -43,5 +45,19 @@ public class FrameworkRuleTests : GameTest
         EncryptedPrefs.DeleteEncryptedKey("TestKey");
         Assert.Equal(7, EncryptedPrefs.LoadEncryptedInt("TestKey", 7));
         Assert.Null(EncryptedPrefs.LoadEncryptedObject<UserDataManager.VirtualCoin>("TestKey"));
+    }
+
+    [Fact]
+    public void AStripsTextureRunsWithItsLengthAndARebuildReleasesTheOldMeshAndKeepsTheCollider()
+    {
+        var maker = ObjectPutter.Instance.PutObject(SpawnerType.MeshMaker).GetComponent<Dralavel.MeshMaker>();
+        var infos = new[] { 0f, 6f, 18f }.Select(z => new MeshInfo(new Vector3(0, 0, z), new Vector3(1, 0, z), new Vector3(-1, 0, z))).ToList();
+        maker.MakeMesh(infos, false);
+        var first = maker.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f, 1.5f, 1.5f }, first.uv.Select(uv => uv.y));
+        maker.MakeMesh(infos);
+        Engine.Frames(1);
+        Assert.True(first == null);
+        Assert.True(maker.GetComponent<MeshCollider>().enabled);
     }
 }

@@ -50,6 +50,10 @@ namespace Dralavel
 			vertices.Add(MeshInfo.Right);
 			vertices.Add(MeshInfo.Left);
 
+			// The v coordinate grows with segment length divided by uScrollSpeed. For example, a
+			// segment of length 6 at speed 12 adds 0.5, so the texture repeats every 12 units.
+			xoffset += ((end - start).magnitude / uScrollSpeed);
+
 			if (isClockwise)
 			{
 				uvs.Add(new Vector2(1f, xoffset));
@@ -61,10 +65,6 @@ namespace Dralavel
 				uvs.Add(new Vector2(1f, xoffset));
 			}
 			
-			// The v coordinate grows with segment length divided by uScrollSpeed. For example, a
-			// segment of length 6 at speed 12 adds 0.5, so the texture repeats every 12 units.
-			xoffset += ((end - start).magnitude / uScrollSpeed);
-
 			// 三角メッシュの作成
 			centerTris.Add(offset);
 			centerTris.Add(offset + 1);
@@ -94,6 +94,11 @@ namespace Dralavel
 				uvs.Add(new Vector2(1f, 0f));
 			}
 			
+			// The mesh of an earlier MakeMesh (a pooled maker used again) is released first.
+			if (mesh != null)
+			{
+				Destroy(mesh);
+			}
 			mesh = new Mesh();
 		}
 
@@ -198,6 +203,7 @@ namespace Dralavel
 		void ActivatePhysics()
 		{
 			meshCollider.sharedMesh = mesh;
+			meshCollider.enabled = true;
 			// Convex colliders only wrap the hull, so a curved strip collides as its hull and not
 			// its exact shape.
 			meshCollider.convex = true;
