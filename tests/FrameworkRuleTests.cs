@@ -60,4 +60,13 @@ public class FrameworkRuleTests : GameTest
         Assert.True(first == null);
         Assert.True(maker.GetComponent<MeshCollider>().enabled);
     }
+
+    [Fact]
+    public void BackgroundMusicKeepsLoopingPastTheEndOfItsClip()
+    {
+        var clip = new AudioClip { name = "Music", length = 1f };
+        Dralavel.SoundManager.Instance.Play(Dralavel.SoundType.BGM, clip);
+        Engine.Seconds(2f);
+        Assert.True(Dralavel.SoundManager.Instance.GetComponentsInChildren<AudioSource>().Single(a => a.clip == clip).isPlaying);
+    }
 }

@@ -141,7 +141,16 @@ namespace Dralavel
                 return -1;
             }
             // The clip is also stored on the source in SetUp, so Stop can match it by clip name.
-            target.MyAudio.PlayOneShot(clip, volume);
+            // BGM plays that clip so that its loop holds; a one-shot ignores loop.
+            if(type == SoundType.BGM)
+            {
+                target.MyAudio.volume = volume;
+                target.MyAudio.Play();
+            }
+            else
+            {
+                target.MyAudio.PlayOneShot(clip, volume);
+            }
             return target.UniqueId;
         }
 
@@ -196,6 +205,10 @@ namespace Dralavel
             {
                 audio.ResistTarget(trackingTarget);
             }
+            else
+            {
+                audio.Stop();
+            }
 
             return audio;
         }
@@ -248,6 +261,7 @@ namespace Dralavel
                 return target;
             }
             var earliestOne = sounds.OrderBy(n => n.MyAudio.time).First();
+            earliestOne.Stop();
             return earliestOne;
         }
 
