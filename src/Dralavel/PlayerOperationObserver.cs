@@ -52,7 +52,7 @@ namespace Dralavel
 
             // Both axes divide by one shared screen dimension, so equal pixel drags give equal
             // values on x and y.
-            float screen = adaptRatio != AdaptRatio.Width ? Screen.width : Screen.height;
+            float screen = adaptRatio == AdaptRatio.Width ? Screen.width : Screen.height;
             screenWidth = screen;
             screenHeight = screen;
         }
@@ -88,9 +88,7 @@ namespace Dralavel
             while (true)
             {
                 touchInfo = TapUtility.GetTouchInfo();
-                if (touchInfo == TouchInfo.None)
-                    yield return null;
-                else
+                if (touchInfo != TouchInfo.None)
                     OnTap(touchInfo);
 
                 yield return null;
