@@ -321,8 +321,8 @@ namespace Dralavel
         private void Rotate(AnimationCurve animationCurve, float currentRate)
         {
             float coeffi = animationCurve.Evaluate(currentRate);
-            // Euler angles are interpolated directly, so 350 to 10 degrees turns the long way
-            // through 180 instead of by 20.
+            // Euler angles are interpolated directly; Rotate sets the end z within 180 degrees of
+            // the start, so 350 to 10 degrees turns by 20 and not the long way through 180.
             rectTrans.localRotation = Quaternion.Euler(Vector3.Lerp(startAngle, endAngle, coeffi));
         }
 
@@ -343,8 +343,11 @@ namespace Dralavel
 
             // 目標角度を代入する
             endAngle = rectTrans.localEulerAngles;
-            // Only z is changed; x and y keep their current values.
-            endAngle.z = idealDeg;
+            // Only z is changed; x and y keep their current values. It turns the short way.
+            endAngle.z = startAngle.z + Mathf.DeltaAngle(startAngle.z, idealDeg);
+
+            // 0で割ったりしてたらバグるので、もし0だったら0.001秒にする。
+            if (duration <= 0) { duration = 0.001f; }
 
             // すでに動いていたら停止する
             if (rotationCor != null)
@@ -352,8 +355,6 @@ namespace Dralavel
                 StopCoroutine(rotationCor);
             }
 
-            // Unlike moves and scales, the duration is not raised from 0 here, so a zero duration
-            // divides to infinity or NaN and Clamp01 then decides the rate.
             rotationCor = StartCoroutine(DoCoroutine(duration, animationCurve, Rotate, onFinish));
         }
 
