@@ -13,7 +13,7 @@ namespace Dralavel
 
         /// <summary>
         /// Uses unscaled time, so it keeps running while timeScale is 0. With duration 2, rate is
-        /// 0.25 after 0.5 s. With a curve, the loop ends only when the curve reaches 1.
+        /// 0.25 after 0.5 s. With a curve, the loop still ends after duration.
         /// </summary>
         protected IEnumerator Play(float duration, System.Action<float> action)
         {
@@ -24,11 +24,9 @@ namespace Dralavel
                 currTime += Time.unscaledDeltaTime;
                 rate = Mathf.Clamp01(currTime / duration);
 
-                if (useAnimationCurve)
-                    rate = animationCurve.Evaluate(rate);
-
-                // The last call gets rate 1, so the target value is reached exactly.
-                action(rate);
+                // The time rate ends the loop; a curve only shapes the value passed on, and the
+                // last call gets the curve's value at 1 (rate 1 without a curve).
+                action(useAnimationCurve ? animationCurve.Evaluate(rate) : rate);
 
                 yield return null;
             }
