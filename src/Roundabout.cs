@@ -37,10 +37,8 @@ public class Roundabout : BilliardsRoad
     /// </summary>
     protected override void Place(LevelTable.Floor floorInfo)
     {
-        // Angles accumulate onto the previous value rather than being assigned, so placing the
-        // same instance twice adds the table offsets again.
-        startAngle += floorInfo.freeParam1;
-        endAngle += floorInfo.freeParam2;
+        startAngle = floorInfo.freeParam1;
+        endAngle = floorInfo.freeParam2;
         float spawnInterval = floorInfo.freeParam3;
         float roadHalfWidth = roadWidth / 2;
 

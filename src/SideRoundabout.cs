@@ -35,10 +35,8 @@ public class SideRoundabout : BaseSide
         transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         isCrash = false;
-        // Angles are added, not assigned, so a reused instance keeps the angles from its previous
-        // activation on top of the new parameters.
-        startAngle += floorInfo.freeParam1;
-        endAngle += floorInfo.freeParam2;
+        startAngle = floorInfo.freeParam1;
+        endAngle = floorInfo.freeParam2;
         
         float speed = floorInfo.freeParam3;
         float sideRoundabout = floor.RoadWidth / 2f;
