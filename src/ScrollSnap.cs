@@ -122,15 +122,15 @@ public class ScrollSnap : ScrollRect
             float i = normalizedPosition.x / hPerPage;
 
             hIndex = Mathf.RoundToInt(i);
-            // This clamp allows the value horizontalPages, one past the last page.
-            hIndex = Mathf.Clamp(hIndex, 0, horizontalPages);
+            // Clamped to the last page, so an overscroll past the end snaps back onto it.
+            hIndex = Mathf.Clamp(hIndex, 0, horizontalPages - 1);
             this.hIndex = hIndex;
         }
 
         if (vertical && verticalPages > 0)
         {
             vIndex = Mathf.RoundToInt(normalizedPosition.y / vPerPage);
-            vIndex = Mathf.Clamp(vIndex, 0, verticalPages);
+            vIndex = Mathf.Clamp(vIndex, 0, verticalPages - 1);
             this.vIndex = vIndex;
         }
     }
