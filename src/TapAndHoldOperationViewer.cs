@@ -101,6 +101,10 @@ public class TapAndHoldOperationViewer : Dralavel.uGUIParts
             tapArea.Activate();
         }
 
+        // A full run faded the finger and the circle out, so they are shown opaque again.
+        finger.ChangeColor(Color.white);
+        tapArea.ChangeColor(Color.white);
+
         // White with alpha 0, used as the fade-out target for every element.
         Color brightColorAlphaZero = Color.white - new Color(0, 0, 0, 1f);
         for (int i = 0; i < repeatCount; ++i)
