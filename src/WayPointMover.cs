@@ -77,7 +77,7 @@ public class WayPointMover
         currentRatio += moveSpeed / currentLength * Time.deltaTime;
 
         //次の点の作成
-        var nextPos = Vector3.Slerp(currentPoint, nextPoint, currentRatio);
+        var nextPos = Vector3.Lerp(currentPoint, nextPoint, currentRatio);
 
         // Any overshoot past 1 is dropped rather than carried into the next segment.
         if (1.0f <= currentRatio)
