@@ -43,9 +43,8 @@ public class Tree : MapObject {
     }
 
     public void ShowTree(int num) {
-        // The clamp allows num to equal Count. In that case every tree is hidden, and CurrentSize
-        // would then index out of range.
-        num = Mathf.Clamp(num, 0, treeList.Count);
+        // Clamped to the last model, so one tree is always shown and CurrentSize stays in range.
+        num = Mathf.Clamp(num, 0, treeList.Count - 1);
         currentNum = num;
         for (int i = 0; i < treeList.Count; i++) {
             if(i == num) {
