@@ -35,9 +35,8 @@ public class HorizontalRoad : BilliardsRoad {
         //  外側
         var forward2 = (forward + prevFloorForward).normalized;
         forward2.x *= -1;
-        // Mathf.Sin takes radians, so the degree angle here gives a factor that swings between 1
-        // and 2 rather than growing with the turn.
-        var outerPointList = new List<Vector3>() { outerInitVec, Vector3.Lerp(outerInitVec, outerEndVec, 0.4f) + forward2 * roadWidth * Mathf.Lerp(1, 2, Mathf.Sin(Mathf.Abs(directAngle))), outerEndVec };
+        // The bulge grows with the turn, from 1 road width when straight to 2 at 90 degrees.
+        var outerPointList = new List<Vector3>() { outerInitVec, Vector3.Lerp(outerInitVec, outerEndVec, 0.4f) + forward2 * roadWidth * Mathf.Lerp(1, 2, Mathf.Sin(Mathf.Abs(directAngle) * Mathf.Deg2Rad)), outerEndVec };
 
         var innerPointList = new List<Vector3>() { innerInitVec, innerOuterVec, innerEndVec };
         var lastDirect = this.Forward;
