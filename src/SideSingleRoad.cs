@@ -83,7 +83,7 @@ public class SideSingleRoad : SideRoad
         {
             // Each initial vehicle is 8 to 20 units further along than the last, so 1 to 3
             // vehicles are placed in order.
-            spawnPos += Forward * Random.Range(8f, 20f);
+            spawnPos += Forward * Random.Range(8f, 20f) * (isRightStraight ? -1 : 1);
             PutObstacle(spawnPos, isRightStraight);
             yield return null;
         }
