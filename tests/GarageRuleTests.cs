@@ -59,4 +59,32 @@ public class GarageRuleTests : GarageTest
         Assert.Equal(new[] { true, true, false }, SavedColors(skinId));
         Assert.Equal(new[] { true, true, true }, SavedColors(0));
     }
+
+    /// <summary>A drag past the last page snaps back onto it, not a page beyond the content.</summary>
+    [Fact]
+    public void ADragPastTheLastPageSnapsOntoIt()
+    {
+        Tap("GarageButton");
+        EventSystem.Drag("SpecialCarItem0", new Vector2(-1080f * 4.6f, 0f));
+        Engine.Seconds(1f);
+        var pages = Object.FindObjectOfType<ScrollSnap>();
+        Assert.Equal(4, pages.hIndex);
+        Assert.Equal(1f, pages.normalizedPosition.x, 2);
+    }
+
+    /// <summary>The title's tap-and-hold demo (set to one cycle) fades out after its full run; shown again on the way
+    /// back from the garage, its finger and circle are seen again.</summary>
+    [Fact]
+    public void TheTapAndHoldDemoShowsItsFingerAgainAfterAFullRun()
+    {
+        Object.FindObjectOfType<TapAndHoldOperationViewer>().Set("repeatCount", 1);
+        var finger = GameObject.Find("Finger").GetComponent<UnityEngine.UI.Image>();
+        var circle = GameObject.Find("Circle").GetComponent<UnityEngine.UI.Image>();
+        Engine.Seconds(5f);
+        Assert.False(finger.gameObject.activeInHierarchy);
+        Tap("GarageButton");
+        Tap("BackButton");
+        Assert.True(finger.gameObject.activeInHierarchy);
+        Assert.Equal((1f, 1f), (finger.color.a, circle.color.a));
+    }
 }

@@ -90,4 +90,34 @@ public class PlayRuleTests : GameTest
         Assert.False(gauge.IsActive);
         Assert.True(Shown(PanelType.Continue));
     }
+
+    /// <summary>A roundabout and its side taken from the pool again for a later stage turn their traffic roads to that
+    /// floor's angles (level 4: the roundabout 60 and 300, the through and high roundabouts 90 and 270).</summary>
+    [Fact]
+    public void APooledRoundaboutTurnsItsTrafficRoadsToTheNewFloorsAngles()
+    {
+        StartAt(4);
+        // The floors left behind go back to the pool, as StageCreater removes them behind the car.
+        foreach (var floor in Object.FindObjectsOfType<BaseFloor>()) floor.Deactivate();
+        Stage.CreateStage();
+        var round = Object.FindObjectOfType<Roundabout>().transform;
+        Assert.Equal(60f, round.Find("StartObstacleRoad").localEulerAngles.y, 1);
+        Assert.Equal(300f, round.Find("EndObstacleRoad").localEulerAngles.y, 1);
+        Assert.Equal(2, Object.FindObjectsOfType<SideRoundabout>().Length);
+        Assert.All(Object.FindObjectsOfType<SideRoundabout>(), side =>
+        {
+            Assert.Equal(90f, side.transform.Find("StartObstacle").localEulerAngles.y, 1);
+            Assert.Equal(270f, side.transform.Find("EndObstacle").localEulerAngles.y, 1);
+        });
+    }
+
+    /// <summary>A car led along waypoints (a roundabout's path) runs straight from one point to the next.</summary>
+    [Fact]
+    public void AWaypointPathRunsStraightFromPointToPoint()
+    {
+        var mover = new WayPointMover();
+        mover.Init(new[] { new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 20f) });
+        var halfway = mover.GetNextPoint(0.5f * new Vector3(-10f, 0f, 20f).magnitude / Time.deltaTime);
+        Assert.True((halfway - new Vector3(5f, 0f, 10f)).magnitude < 0.01f, halfway.ToString());
+    }
 }
