@@ -57,9 +57,8 @@ namespace Dralavel {
 			// as 10.
 			if (Mathf.CeilToInt (counter) != prevCount) {
 				prevCount = Mathf.CeilToInt (counter);
-				// With a limit in the range 5–10, this only fires when the limit is 10, one second
-				// into the countdown.
-				if(prevCount == 9){
+				// One second into the countdown, whatever the limit.
+				if(prevCount == continueTimeLimit - 1){
 					titleTransfer.Activate();
 				}
 			}
