@@ -65,6 +65,9 @@ public class CarItem : ButtonParts
         //保存用のキーを作る
         myKey = (int)type + "_" + MySkinInfo.name;
 
+        //前のスキンの保存情報は次の選択で読み直す
+        MySkinSaveData = null;
+
         //解禁状態かチェック
         IsUnlocked = SingletonMonoBehaviour<SkinDataManager>.Instance
             .IsUnlocked(myKey, MySkinInfo.name);
@@ -195,8 +198,8 @@ public class CarItem : ButtonParts
         ChangeImage(selectedSign);
         SingletonMonoBehaviour<DralavelVibration>.Instance.LightVibrate();
 
-        // Save data loads on first selection only and is cached afterwards; UnlockNewColor relies
-        // on this having run.
+        // Save data loads on the first selection after Prepare and is cached afterwards;
+        // UnlockNewColor relies on this having run.
         if(MySkinSaveData == null)
         {
             MySkinSaveData = SingletonMonoBehaviour<SkinDataManager>.Instance

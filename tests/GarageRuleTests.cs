@@ -59,4 +59,22 @@ public class GarageRuleTests : GarageTest
         Assert.Equal(new[] { true, true, false }, SavedColors(skinId));
         Assert.Equal(new[] { true, true, true }, SavedColors(0));
     }
+
+    /// <summary>An item selected once and prepared again with another skin unlocks a colour of the new skin.</summary>
+    [Fact]
+    public void AnItemPreparedAgainWithAnotherSkinUnlocksAColourOfThatSkin()
+    {
+        Prefs.SaveEncryptedBool("0_Taxi", true);
+        Prefs.SaveEncryptedBool("0_Police", true);
+        Launch();
+        Tap("GarageButton");
+        Tap("CarItem(Clone)", 1);
+        Tap("CarItem(Clone)", 2);
+        var items = Object.FindObjectsOfType<CarItem>().Where(i => i.MyGroupType == GroupType.Skin).ToList();
+        items.Single(i => i.MySkinInfo.id == 0).Prepare(items.Single(i => i.MySkinInfo.id == 2).MySkinInfo, GroupType.Skin, null);
+        Tap("CarItem(Clone)", 1);
+        Tap("NewColorButton");
+        Engine.Seconds(2f);
+        Assert.Equal(new[] { true, true, false }, SavedColors(2));
+    }
 }
