@@ -21,6 +21,7 @@ public class ContinueSystem : MonoBehaviour {
 			// start a new countdown.
 			Clear ();
 			onTimeOut ();
+			return;
 		}
 		var currentTime = timeLimit - Time.unscaledTime;
 		onCountDown (currentTime);
