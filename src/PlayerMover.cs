@@ -155,8 +155,8 @@ public class PlayerMover : ActorMover
 
     /// <summary>
     /// Speed follows a curve from currentMaxSpeed, the speed captured when the touch started or
-    /// ended, toward the target. timer is reset on each touch change, so the curve restarts from
-    /// the present speed.
+    /// ended or a boost began, toward the target. timer is reset on each touch change and boost, so
+    /// the curve restarts from the present speed.
     /// </summary>
     void UpdateSpeed(float interval)
     {
@@ -679,6 +679,7 @@ public class PlayerMover : ActorMover
         // UpdateSpeed later eases back from there.
         currentMaxSpeed = baseMaxSpeed + addSpeed;
         currentSpeed = currentMaxSpeed;
+        timer = 0;
 
         transform.rotation = Quaternion.Euler(playerAngle);
         

@@ -90,4 +90,25 @@ public class PlayRuleTests : GameTest
         Assert.False(gauge.IsActive);
         Assert.True(Shown(PanelType.Continue));
     }
+
+    /// <summary>A dash board's boost holds for a second while the touch is held, then the speed eases back to the top
+    /// speed along the push curve.</summary>
+    [Fact]
+    public void ADashBoardBoostEasesBackToTheTopSpeed()
+    {
+        var field = typeof(PlayerMover).GetField("currentSpeed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        float Speed() => (float)field.GetValue(Player.GetComponent<PlayerMover>());
+        for (int seed = 1; seed <= 10 && Speed() < 20f; seed++)
+        {
+            Random.InitState(seed);
+            StartAt(2);
+            Tap("StartArea");
+            Input.TouchDown();
+            for (int i = 0; i < 1200 && Speed() < 20f && !Shown(PanelType.Continue); i++) Engine.Frames(1);
+            if (Speed() < 20f) Input.TouchUp();
+        }
+        Engine.Seconds(1.1f);
+        Input.TouchUp();
+        Assert.InRange(Speed(), 20f, 27f);
+    }
 }
