@@ -673,6 +673,7 @@ public class PlayerMover : ActorMover
     }
 
 
+    private Coroutine axcelCor;
     public void Axcel(int addSpeed, Vector3 playerAngle, float rigidDuration = 1f)
     {
         // The boost starts from the base top speed plus addSpeed, e.g. 50 + 10 gives 60, and
@@ -684,9 +685,13 @@ public class PlayerMover : ActorMover
         transform.rotation = Quaternion.Euler(playerAngle);
         
         // While isCorrect is false, Rotate and UpdateSpeed are skipped, so the boosted speed and
-        // forced angle hold for rigidDuration seconds.
+        // forced angle hold for rigidDuration seconds; a new boost restarts that wait.
         isCorrect = false;
-        StartCoroutine(LateAction(
+        if(null != axcelCor)
+        {
+            StopCoroutine(axcelCor);
+        }
+        axcelCor = StartCoroutine(LateAction(
             ()=>{
                 isCorrect = true;
             },
