@@ -136,10 +136,8 @@ public class PlayerProvider : Dralavel.ActorProvider
         {
             BecomeNormal();
         }
-        // When nothing is subscribed to onReactivateAction this returns early, so
-        // playerState.Reactivate below is skipped as well.
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onReactivateAction)) { return; }
-        onReactivateAction();
+        // The state is reactivated even when nothing is subscribed to onReactivateAction.
+        if (!MulticastDelegateExtensions.IsNullOrEmpty(onReactivateAction)) { onReactivateAction(); }
         playerState.Reactivate();
     }
 
@@ -392,9 +390,8 @@ public class PlayerProvider : Dralavel.ActorProvider
     /// <summary>障害物へ衝突した</summary>
     private void CrashedObstacle()
     {
-        // If nobody subscribes, the failure reason below is not set either.
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onCrashedObstacleAction)) { return; }
-        onCrashedObstacleAction();
+        // The failure reason is set even when nobody subscribes.
+        if (!MulticastDelegateExtensions.IsNullOrEmpty(onCrashedObstacleAction)) { onCrashedObstacleAction(); }
         Dralavel.SingletonMonoBehaviour<Dralavel.PanelSwitcher>.Instance.GetPanel<Dralavel.ContinuePanel>(PanelType.Continue).FailureType = Dralavel.SingletonMonoBehaviour<DralavelAdManager>.Instance.GetCrashKey;
     }
 
