@@ -16,9 +16,11 @@ public class AxcelSound : BaseCarParts
     private Coroutine rollCor = null;
 
     private float prevPicth;
+    private float baseVolume;
     private void Awake()
     {
         myAudio = GetComponent<AudioSource>();
+        baseVolume = myAudio.volume;
     }
 
     public override void Activate()
@@ -29,6 +31,7 @@ public class AxcelSound : BaseCarParts
             StopCoroutine(rollCor);
         }
         rollCor = StartCoroutine(Sound());
+        myAudio.volume = baseVolume;
         myAudio.Play();
 
         // The goal handler is subscribed only once, so repeated Activate calls do not stack extra
@@ -59,6 +62,7 @@ public class AxcelSound : BaseCarParts
             StopCoroutine(rollCor);
         }
         rollCor = StartCoroutine(Sound());
+        myAudio.volume = baseVolume;
         myAudio.Play();
     }
 
