@@ -192,7 +192,7 @@ public class Obstacle : MapObject
         var rVec = (transform.position - centerPos).normalized;
         var vec = transform.position + rVec * 2 + Vector3.up * 4;
         // Tilts the car away from the barrier centre before it flies off.
-        transform.up = transform.InverseTransformDirection(vec.normalized);
+        transform.up = (vec - transform.position).normalized;
         mapModel.UpdateCollisionEnable(false);
         MoveWorldPos(vec, 0.2f, () =>
         {
