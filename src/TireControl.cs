@@ -24,10 +24,10 @@ public class TireControl : BaseCarParts
         {
             StopCoroutine(rollCor);
         }
-        rollCor = StartCoroutine(Roll());
         prevPos = transform.position;
         // The tire count is cached here, so Roll must not run before Activate has set it.
         tireCount = tireTransList.Count;
+        rollCor = StartCoroutine(Roll());
     }
 
     public override void Deactivate()
@@ -44,10 +44,10 @@ public class TireControl : BaseCarParts
         {
             StopCoroutine(rollCor);
         }
-        rollCor = StartCoroutine(Roll());
         // Resetting prevPos stops a jump in position, such as a respawn, from showing as one fast
         // frame of spin.
         prevPos = transform.position;
+        rollCor = StartCoroutine(Roll());
     }
 
     private IEnumerator Roll()
