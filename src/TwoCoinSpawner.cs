@@ -41,8 +41,8 @@ public class TwoCoinSpawner : CoinSpawner {
             if (i == 0 && Random.value < 0.2f) {
                 coin.Activate(this, Coin.Type.Big);
                 float obsXforward = obs.transform.forward.x;
-                // When forward.x is exactly 0, a Big coin is never given a target to track.
-                if (0f < obsXforward) {
+                // When forward.x is exactly 0, the coin takes the same side as a positive x.
+                if (0f <= obsXforward) {
                     coin.StartTrack(obs, trackOffset + Vector3.up * 1f - obs.transform.right * 0.2f);
                 }
                 else if (obsXforward < 0f) {
