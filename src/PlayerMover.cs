@@ -155,8 +155,8 @@ public class PlayerMover : ActorMover
 
     /// <summary>
     /// Speed follows a curve from currentMaxSpeed, the speed captured when the touch started or
-    /// ended, toward the target. timer is reset on each touch change, so the curve restarts from
-    /// the present speed.
+    /// ended or a boost began, toward the target. timer is reset on each touch change and boost, so
+    /// the curve restarts from the present speed.
     /// </summary>
     void UpdateSpeed(float interval)
     {
@@ -673,19 +673,25 @@ public class PlayerMover : ActorMover
     }
 
 
+    private Coroutine axcelCor;
     public void Axcel(int addSpeed, Vector3 playerAngle, float rigidDuration = 1f)
     {
         // The boost starts from the base top speed plus addSpeed, e.g. 50 + 10 gives 60, and
         // UpdateSpeed later eases back from there.
         currentMaxSpeed = baseMaxSpeed + addSpeed;
         currentSpeed = currentMaxSpeed;
+        timer = 0;
 
         transform.rotation = Quaternion.Euler(playerAngle);
         
         // While isCorrect is false, Rotate and UpdateSpeed are skipped, so the boosted speed and
-        // forced angle hold for rigidDuration seconds.
+        // forced angle hold for rigidDuration seconds; a new boost restarts that wait.
         isCorrect = false;
-        StartCoroutine(LateAction(
+        if(null != axcelCor)
+        {
+            StopCoroutine(axcelCor);
+        }
+        axcelCor = StartCoroutine(LateAction(
             ()=>{
                 isCorrect = true;
             },
