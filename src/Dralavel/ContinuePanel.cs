@@ -76,9 +76,9 @@ namespace Dralavel {
 				AfterAds();
 				return;
 			}
-			HyperCasual.Ads.AdManager.Instance.ShowInterstitialWithKey(FailureType, delegate{
+			AdManager.Instance.ShowInterstitialWithKey(FailureType, delegate{
 				AfterAds();
-			}, delegate(HyperCasual.Ads.AdManager.Error err) {
+			}, delegate(AdManager.Error err) {
 				AfterAds();
 			});
 		}
@@ -89,7 +89,7 @@ namespace Dralavel {
 			GameManager.Instance.Retry ();
 		}
 		void ShowAds () {
-			HyperCasual.Ads.AdManager.Instance.ShowRewardBasedVideo(delegate (AdReward success) {
+			AdManager.Instance.ShowRewardBasedVideo(delegate (AdReward success) {
 				// 広告終了後に復活
 				GameManager.Instance.Continue ();
             }, delegate(AdManager.Error err) {
