@@ -39,24 +39,24 @@ namespace Dralavel{
 			if (skinButton.UnclokRate != 1f) {
 				transSkinButton.Activate ();
 				if (!transSkinButton.IsActive && AdManager.Instance.IsRewardBasedVideoLoaded ()) {
-					var answer = MoneyManager.Instance.TotalEarnMoney;
+					var earnedMoney = MoneyManager.Instance.TotalEarnMoney;
 					// Offers extra coins scaled from this level's earnings. For example, 60 earned
 					// gives 108, capped at 140. 40 earned misses 1.8× (72) but 2.8× gives 112,
 					// capped at 130. 30 earned gives 54 and 84, both too low, so the new-colour
 					// offer is tried instead.
-					if (answer * 1.8f > 100) {
+					if (earnedMoney * 1.8f > 100) {
 						yield return new WaitForSeconds(0.2f);
 						moreCoinButton.Activate();
-						moreCoinButton.ShowButton(Mathf.Min((int)(answer * 1.8f), 140));
+						moreCoinButton.ShowButton(Mathf.Min((int)(earnedMoney * 1.8f), 140));
 						yield return new WaitForSeconds(1f);
-					} else if (answer * 2.8f > 100) {
+					} else if (earnedMoney * 2.8f > 100) {
 						yield return new WaitForSeconds(0.2f);
 						moreCoinButton.Activate();
-						moreCoinButton.ShowButton(Mathf.Min((int)(answer * 2.8f), 130));
+						moreCoinButton.ShowButton(Mathf.Min((int)(earnedMoney * 2.8f), 130));
 						yield return new WaitForSeconds(1f);
 					} else if (SkinDataManager.Instance.HasLookingColor() == true) {
 						newColorButton.Activate();
-						newColorButton.ShowButton(Mathf.Min((int)(answer * 2.8f), 130));
+						newColorButton.ShowButton(Mathf.Min((int)(earnedMoney * 2.8f), 130));
 					}
 				}
 			}
