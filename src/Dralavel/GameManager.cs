@@ -9,7 +9,7 @@ namespace Dralavel
         /// <summary>
         /// ペナルティ、クリアで呼ばれることを期待(判定は外部から呼ぶ)
         /// </summary>
-        public System.Action OnGoal;
+        public Action OnGoal;
 
         protected PanelSwitcher panelSwitcher;
         protected int continuedCount;
