@@ -26,10 +26,10 @@ namespace Dralavel
         public void EndMeasure()
         {
             // EndMeasure without StartMeasure measures from time zero.
-            float betTime = Time.time - startTime;
+            float measureTime = Time.time - startTime;
             // Scales the beat count to one minute, e.g. 10 beats in 5 s gives 10 × 12 = 120 bpm.
-            float unit = 60.0f / betTime;
-            Debug.Log("bpm: " + count * unit + " time: " + betTime);
+            float unit = 60.0f / measureTime;
+            Debug.Log("bpm: " + count * unit + " time: " + measureTime);
         }
     }
 }
