@@ -22,7 +22,7 @@ namespace Dralavel {
 			UpdateState (Config.Instance.CanPlayVibration);
 		}
 		#endregion
-		#region P   ublic
+		#region Public
 		public void OnClick () {
 			ChangeMode ();
 		}
