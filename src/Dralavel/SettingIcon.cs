@@ -17,7 +17,7 @@ namespace Dralavel
         /// </summary>
         bool isShown;
         List<ButtonParts> iconList = new List<ButtonParts>();
-        List<ButtonParts> iconList2 = new List<ButtonParts>();
+        List<ButtonParts> languageList = new List<ButtonParts>();
 
         protected override void Awake()
         {
@@ -25,7 +25,7 @@ namespace Dralavel
             isShown = false;
 
             iconList = iconListParent.GetComponentsInChildren<ButtonParts>().ToList();
-            iconList2 = languageParent.GetComponentsInChildren<ButtonParts>().ToList();
+            languageList = languageParent.GetComponentsInChildren<ButtonParts>().ToList();
         }
 
         protected override void OnActivate()
