@@ -106,11 +106,11 @@ namespace Dralavel
         public IEnumerator FadeTimer(float duration, Action onFinish)
         {
             var currentRate = 0f;
-            var rate = 0f;
+            var currentTime = 0f;
             while(currentRate < 1)
             {
-                rate += Time.unscaledDeltaTime;
-                currentRate = Mathf.Clamp01(rate / duration);
+                currentTime += Time.unscaledDeltaTime;
+                currentRate = Mathf.Clamp01(currentTime / duration);
                 UpdateTimeScale(fadeCurve, currentRate);
                 yield return null;
             }
