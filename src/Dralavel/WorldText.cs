@@ -55,12 +55,12 @@ namespace Dralavel
         }
 
         /// <summary>
-        /// Snaps to startPos first, so the fade starts from that colour and not from the current
+        /// Snaps to _startColor first, so the fade starts from that colour and not from the current
         /// one.
         /// </summary>
-        public void ChangeColor(Color startPos, Color idealColor, float duration, Action onFinish = null)
+        public void ChangeColor(Color _startColor, Color idealColor, float duration, Action onFinish = null)
         {
-            ChangeColor(startPos);
+            ChangeColor(_startColor);
             ChangeColor(colorCurve, idealColor, duration, onFinish);
         }
 
