@@ -185,9 +185,9 @@ namespace Dralavel
         /// Returns null when the clip is null or Config disables sound; Play then returns -1.
         /// musicalScale is clamped to 0..6.
         /// </summary>
-        private Audio SetUp(SoundType type, AudioClip seClip, Transform trackingTarget, Space space = Space.TwoD, int musicalScale = 0)
+        private Audio SetUp(SoundType type, AudioClip clip, Transform trackingTarget, Space space = Space.TwoD, int musicalScale = 0)
         {
-            if(seClip == null)
+            if(clip == null)
             {
                 return null;
             }
@@ -196,7 +196,7 @@ namespace Dralavel
                 return null;
             }
             var audio = GetAudio(type);
-            audio.MyAudio.clip = seClip;
+            audio.MyAudio.clip = clip;
             musicalScale = Mathf.Clamp(musicalScale, 0, musicalScaleList.Length - 1);
             audio.MyAudio.pitch = Mathf.Pow(2, musicalScaleList[musicalScale] / 12f); 
             audio.InitSpace(space);
