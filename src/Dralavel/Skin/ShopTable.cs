@@ -12,7 +12,7 @@ namespace Dralavel.Skin
     {
         [SerializeField]
         public ShopType shopType;
-        [SerializeField, OneLine.OneLine]
+        [SerializeField, OneLine]
         public List<SkinInfo> skinList;
     }
 }
