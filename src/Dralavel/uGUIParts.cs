@@ -143,12 +143,9 @@ namespace Dralavel
         /// <param name="newSize">新しいサイズ（x,y）</param>
 		public void ChangeSize(Vector2 newSize)
         {
-            // The value read here is overwritten at once; newSize alone decides the result.
-            Vector2 size = rectTrans.sizeDelta;
-            size = newSize;
-            Width = size.x;
-            Height = size.y;
-            rectTrans.sizeDelta = size;
+            Width = newSize.x;
+            Height = newSize.y;
+            rectTrans.sizeDelta = newSize;
         }
 
         #region 移動系
