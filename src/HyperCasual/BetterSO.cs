@@ -17,7 +17,7 @@ namespace HyperCasual {
     public static class ScriptableObjectCreator {
         public static T CreateAsset<T>(string directoryPath)
             where T : ScriptableObject {
-            T asset = ScriptableObjectCreator.CreateInstance<T>();
+            T asset = CreateInstance<T>();
             Debug.LogFormat("Creating {0} asset at {1}.", asset.name, directoryPath);
             return asset;
         }
@@ -51,7 +51,7 @@ namespace HyperCasual {
         public static T Instance {
             get {
                 if (instance == null) {
-                    instance = SettingsObject<T>.Load();
+                    instance = Load();
                     instance.Init();
                 }
                 return instance;
@@ -62,27 +62,24 @@ namespace HyperCasual {
         /// under Resources. That instance is not saved.
         /// </summary>
         public static T Load() {
-            T instance = SettingsObject<T>.LoadFromResources();
+            T instance = LoadFromResources();
             if (instance == null) {
-                instance = SettingsObject<T>.Create();
+                instance = Create();
             }
             return instance;
         }
         public static bool Exists() {
-            T instance = SettingsObject<T>.LoadFromResources();
-            return instance != null;
+            return LoadFromResources() != null;
         }
         private static T LoadFromResources() {
-            string resourcesPath = SettingsObject<T>.GetResourcesPath();
-            T instance = Resources.Load(resourcesPath, typeof(T)) as T;
-            return instance;
+            string resourcesPath = GetResourcesPath();
+            return Resources.Load(resourcesPath, typeof(T)) as T;
         }
         private static string GetResourcesPath() {
             return Path.Combine(SettingsDirectory, typeof(T).Name);
         }
         private static T Create() {
-            T instance = ScriptableObjectCreator.CreateInstance<T>();
-            return instance;
+            return ScriptableObjectCreator.CreateInstance<T>();
         }
     }
 }
