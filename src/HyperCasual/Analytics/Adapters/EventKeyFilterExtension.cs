@@ -149,24 +149,24 @@ namespace HyperCasual.Analytics.Adapters {
     /// key built again with the same name does not match.
     /// </summary>
     public class EventKeyListFilter : EventKeyFilter {
-        private HashSet<IEventKey> eventNames;
+        private HashSet<IEventKey> eventKeys;
         /// <summary>
         /// Keeps the caller's set itself, so later changes to it are seen by this filter.
         /// </summary>
-        public EventKeyListFilter(HashSet<IEventKey> eventNames) {
-            this.eventNames = eventNames;
+        public EventKeyListFilter(HashSet<IEventKey> eventKeys) {
+            this.eventKeys = eventKeys;
         }
 
-        public EventKeyListFilter(params IEventKey[] eventNames) {
-            this.eventNames = new HashSet<IEventKey>();
-            foreach (var k in eventNames) {
-                this.eventNames.Add(k);
+        public EventKeyListFilter(params IEventKey[] eventKeys) {
+            this.eventKeys = new HashSet<IEventKey>();
+            foreach (var k in eventKeys) {
+                this.eventKeys.Add(k);
             }
         }
 
 
         public bool IsTargetEventKey(IEventKey eventKey) {
-            return this.eventNames.Contains(eventKey);
+            return this.eventKeys.Contains(eventKey);
         }
 
     }
