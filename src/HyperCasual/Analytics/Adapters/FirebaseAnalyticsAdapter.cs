@@ -17,7 +17,7 @@ namespace HyperCasual.Analytics.Adapters {
 		{
 			// The loop runs over the values passed, indexing the key's name and type arrays, so
 			// more values than the key declares will throw.
-			Firebase.Analytics.Parameter[] p = new Firebase.Analytics.Parameter[parameters.Length];
+			Parameter[] p = new Parameter[parameters.Length];
 			for(int i = 0; i < parameters.Length; ++i) {
 				p[i] = ToParameter(eventKey.ParameterNames[i], eventKey.ParameterTypes[i], parameters[i]);
 			}
@@ -28,26 +28,26 @@ namespace HyperCasual.Analytics.Adapters {
 		/// Picks the conversion from the key's declared type, not the runtime type. A value of
 		/// another type fails the cast. For example, a long passed for an int slot throws.
 		/// </summary>
-		private Firebase.Analytics.Parameter ToParameter(string name, System.Type t, object p) {
+		private Parameter ToParameter(string name, System.Type t, object p) {
 			if ( t == typeof(int) ) {
-				return new Firebase.Analytics.Parameter(name, (long)(int)p);
+				return new Parameter(name, (long)(int)p);
 			} else if ( t == typeof(long) ) {
-				return new Firebase.Analytics.Parameter(name, (long)p);
+				return new Parameter(name, (long)p);
 			} else if ( t == typeof(float) ) {
-				return new Firebase.Analytics.Parameter(name, (double)(float)p);
+				return new Parameter(name, (double)(float)p);
 			} else if ( t == typeof(double) ) {
-				return new Firebase.Analytics.Parameter(name, (double)p);
+				return new Parameter(name, (double)p);
 			} else if ( t == typeof(bool) ) {
 				// Booleans become 1 or 0, since there is no boolean parameter type.
-				return new Firebase.Analytics.Parameter(name, ((bool)p) ? 1L : 0L);
+				return new Parameter(name, ((bool)p) ? 1L : 0L);
 			} else {
 				// Any other type is sent as its ToString text. A null value throws here.
-				return new Firebase.Analytics.Parameter(name, p.ToString());
+				return new Parameter(name, p.ToString());
 			}
 		}
 
 
-		private void SendEvent(string name, params Firebase.Analytics.Parameter[] parameters) {
+		private void SendEvent(string name, params Parameter[] parameters) {
 
 		}
 	}
