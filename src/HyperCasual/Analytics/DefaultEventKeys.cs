@@ -140,7 +140,7 @@ namespace HyperCasual.Analytics {
         public static EventKey<string, bool> EndStageKey {
             get {
                 if ( endStageKey == null ) {
-                    endStageKey = new EventKey<string, bool>(DefaultEventKeys.EventName.EndStage, ParameterName.StageName, ParameterName.Success);
+                    endStageKey = new EventKey<string, bool>(EventName.EndStage, ParameterName.StageName, ParameterName.Success);
                 }
                 return endStageKey;
             }
@@ -150,7 +150,7 @@ namespace HyperCasual.Analytics {
         public static EventKey<string> FirstStartStageKey {
             get {
                 if ( firstStartStageKey == null ) {
-                    firstStartStageKey = new EventKey<string>(DefaultEventKeys.EventName.StartStageFirst, ParameterName.StageName);
+                    firstStartStageKey = new EventKey<string>(EventName.StartStageFirst, ParameterName.StageName);
                 }
                 return firstStartStageKey;
             }
@@ -160,7 +160,7 @@ namespace HyperCasual.Analytics {
         public static EventKey<string, int> FirstClearStageKey {
             get {
                 if ( firstClearStageKey == null ) {
-                    firstClearStageKey = new EventKey<string,int>(DefaultEventKeys.EventName.ClearStageFirst, ParameterName.StageName, ParameterName.FailureCountBeforeClear);
+                    firstClearStageKey = new EventKey<string,int>(EventName.ClearStageFirst, ParameterName.StageName, ParameterName.FailureCountBeforeClear);
                 }
                 return firstClearStageKey;
             }
@@ -194,24 +194,24 @@ namespace HyperCasual.Analytics {
             }
         }
 
-        public static readonly EventKey<string> StartInterstitialAdKey = new EventKey<string>(DefaultEventKeys.EventName.StartInterstitialAd, ParameterName.AdKey);
-        public static readonly EventKey<string> ClickInterstitialAdKey = new EventKey<string>(DefaultEventKeys.EventName.ClickInterstitialAd, ParameterName.AdKey);
-        public static readonly EventKey<string, string> StartCrossPromotionAdKey = new EventKey<string, string>(DefaultEventKeys.EventName.StartCrossPromotionAd, ParameterName.AppIdentifierKey, ParameterName.AdFileNameKey);
-        public static readonly EventKey<string, string> ClickCrossPromotionAdKey = new EventKey<string, string>(DefaultEventKeys.EventName.ClickCrossPromotionAd, ParameterName.AppIdentifierKey, ParameterName.AdFileNameKey);
-        public static readonly EventKey<string> EndInterstitialAdKey = new EventKey<string>(DefaultEventKeys.EventName.EndInterstitialAd, ParameterName.AdKey);
-        public static readonly EventKey<string> NotLoadedInterstitialAdKey = new EventKey<string>(DefaultEventKeys.EventName.NotLoadedInterstitialAd, ParameterName.AdKey);
-        public static readonly EventKey<string> StartRewardAdKey = new EventKey<string>(DefaultEventKeys.EventName.StartRewardAd, ParameterName.AdKey);
-        public static readonly EventKey<string> ClickRewardAdKey = new EventKey<string>(DefaultEventKeys.EventName.ClickRewardAd, ParameterName.AdKey);
-        public static readonly EventKey<string, bool> EndRewardAdKey = new EventKey<string, bool>(DefaultEventKeys.EventName.EndRewardAd, ParameterName.AdKey, ParameterName.AdWatchAll);
-        public static readonly EventKey<string> NotLoadedRewardAdKey = new EventKey<string>(DefaultEventKeys.EventName.NotLoadedRewardAd, ParameterName.AdKey);
-        public static readonly EventKey<string> ShowBannerKey = new EventKey<string>(DefaultEventKeys.EventName.ShowBanner, ParameterName.AdKey);
-        public static readonly EventKey<string> ClickBannerKey = new EventKey<string>(DefaultEventKeys.EventName.ClickBanner, ParameterName.AdKey);
+        public static readonly EventKey<string> StartInterstitialAdKey = new EventKey<string>(EventName.StartInterstitialAd, ParameterName.AdKey);
+        public static readonly EventKey<string> ClickInterstitialAdKey = new EventKey<string>(EventName.ClickInterstitialAd, ParameterName.AdKey);
+        public static readonly EventKey<string, string> StartCrossPromotionAdKey = new EventKey<string, string>(EventName.StartCrossPromotionAd, ParameterName.AppIdentifierKey, ParameterName.AdFileNameKey);
+        public static readonly EventKey<string, string> ClickCrossPromotionAdKey = new EventKey<string, string>(EventName.ClickCrossPromotionAd, ParameterName.AppIdentifierKey, ParameterName.AdFileNameKey);
+        public static readonly EventKey<string> EndInterstitialAdKey = new EventKey<string>(EventName.EndInterstitialAd, ParameterName.AdKey);
+        public static readonly EventKey<string> NotLoadedInterstitialAdKey = new EventKey<string>(EventName.NotLoadedInterstitialAd, ParameterName.AdKey);
+        public static readonly EventKey<string> StartRewardAdKey = new EventKey<string>(EventName.StartRewardAd, ParameterName.AdKey);
+        public static readonly EventKey<string> ClickRewardAdKey = new EventKey<string>(EventName.ClickRewardAd, ParameterName.AdKey);
+        public static readonly EventKey<string, bool> EndRewardAdKey = new EventKey<string, bool>(EventName.EndRewardAd, ParameterName.AdKey, ParameterName.AdWatchAll);
+        public static readonly EventKey<string> NotLoadedRewardAdKey = new EventKey<string>(EventName.NotLoadedRewardAd, ParameterName.AdKey);
+        public static readonly EventKey<string> ShowBannerKey = new EventKey<string>(EventName.ShowBanner, ParameterName.AdKey);
+        public static readonly EventKey<string> ClickBannerKey = new EventKey<string>(EventName.ClickBanner, ParameterName.AdKey);
 
         /// <summary>
         /// Takes the skin id and a quantity, unlike ChangeSkinKey, which takes the id only.
         /// </summary>
-        public static readonly EventKey<string, int> GetSkinKey = new EventKey<string, int>(DefaultEventKeys.EventName.GetSkin, ParameterName.SkinId, ParameterName.Quantity);
-        public static readonly EventKey<string> ChangeSkinKey = new EventKey<string>(DefaultEventKeys.EventName.ChangeSkin, ParameterName.SkinId);
+        public static readonly EventKey<string, int> GetSkinKey = new EventKey<string, int>(EventName.GetSkin, ParameterName.SkinId, ParameterName.Quantity);
+        public static readonly EventKey<string> ChangeSkinKey = new EventKey<string>(EventName.ChangeSkin, ParameterName.SkinId);
 
         /// <summary>
         /// Builds the name and the id parameter from the item type. "coin" gives event "coin_get"
