@@ -436,8 +436,8 @@ namespace HyperCasual.Notification
             // fetch there too.
             if (Debug.isDebugBuild == true && modeInDevelopmentBuild == Mode.DefaultJson)
             {
-                var json = JsonUtility.FromJson<ReengagementRemoteConfig>(defaultReengagementRemoteConfigJson);
-                ValidateReengagementRemoteConfig(json);
+                var config = JsonUtility.FromJson<ReengagementRemoteConfig>(defaultReengagementRemoteConfigJson);
+                ValidateReengagementRemoteConfig(config);
                 return;
             }
 
@@ -562,8 +562,8 @@ namespace HyperCasual.Notification
         /// </summary>
         public bool DecodeDefaultReengagementRemoteConfigJson()
         {
-            var json = JsonUtility.FromJson<ReengagementRemoteConfig>(defaultReengagementRemoteConfigJson);
-            return ValidateReengagementRemoteConfig(json, isForCheck: true);
+            var config = JsonUtility.FromJson<ReengagementRemoteConfig>(defaultReengagementRemoteConfigJson);
+            return ValidateReengagementRemoteConfig(config, isForCheck: true);
         }
 
         bool IInitializable.IsInitialized { get { return IsInitialized; } }
