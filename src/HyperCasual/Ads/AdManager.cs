@@ -243,9 +243,9 @@ namespace HyperCasual.Ads
 
 
 
-        System.Action<AdReward> m_onSuccess;
-        int m_int_count = 0;
-        private int m_int_max = 4;
+        Action<AdReward> m_onSuccess;
+        int interstitialRequestCount = 0;
+        private int interstitialRequestsPerShow = 4;
 
 #region Public
 
@@ -604,10 +604,10 @@ namespace HyperCasual.Ads
                 onSuccess();
             }
             
-            m_int_count++;
-            if (m_int_count >= m_int_max)
+            interstitialRequestCount++;
+            if (interstitialRequestCount >= interstitialRequestsPerShow)
             {
-                m_int_count = 0;
+                interstitialRequestCount = 0;
                 var player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 var activity = player.GetStatic<AndroidJavaObject>("currentActivity");
                 activity.Call("unityCallJava", "int");
