@@ -6,9 +6,6 @@ namespace HyperCasual.Ads
     [Serializable]
     class ApplovinMaxAdMediation : AdMediation
     {
-        /// <summary>
-        /// Not assigned or read in the code shown.
-        /// </summary>
         private static Action<MaxSdkBase.SdkConfiguration> OnSdkInitializedAction;
         
         public ApplovinMaxAdMediation()
@@ -31,7 +28,7 @@ namespace HyperCasual.Ads
             {
                 // This handler is added only when the app identifier matches. It opens the
                 // mediation debugger after the SDK has initialised.
-                MaxSdkCallbacks.OnSdkInitializedEvent += (con) =>
+                MaxSdkCallbacks.OnSdkInitializedEvent += (configuration) =>
                 {
                     MaxSdkAndroid.ShowMediationDebugger();
                 };

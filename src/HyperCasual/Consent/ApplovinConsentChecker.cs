@@ -41,8 +41,8 @@ namespace HyperCasual.Consent {
             this.finished = finished;
             // Each Init call adds another handler. finished runs only when the SDK raises its
             // initialised event.
-            MaxSdkCallbacks.OnSdkInitializedEvent += con =>{
-                MaxSdkBase.ConsentDialogState applyState = con.ConsentDialogState;
+            MaxSdkCallbacks.OnSdkInitializedEvent += configuration =>{
+                MaxSdkBase.ConsentDialogState applyState = configuration.ConsentDialogState;
                 switch (applyState) {
                     case MaxSdkBase.ConsentDialogState.Applies:
                         // Saved before the Geisha check, so the result that rules apply is kept
