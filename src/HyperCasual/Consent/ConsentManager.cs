@@ -80,8 +80,7 @@ namespace HyperCasual.Consent
         /// </summary>
         public bool IsSensitiveRegionForGeisha()
         {
-            bool isSensitiveRegion = false;
-            return isSensitiveRegion;
+            return false;
         }
 
         public Ternary IsConsentedToGeisha()
