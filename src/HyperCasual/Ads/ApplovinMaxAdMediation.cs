@@ -69,7 +69,7 @@ namespace HyperCasual.Ads
             
             // All callbacks are subscribed before initialisation starts, so early SDK events are
             // not missed.
-            MaxSdkAndroid.SetSdkKey("YOUR_APPLOVIN_SDK_KEY");
+            MaxSdkAndroid.SetSdkKey(AdManager.AppLovinSdkKey);
             MaxSdkAndroid.InitializeSdk();
         }
 
