@@ -48,7 +48,7 @@ namespace HyperCasual.Store.Rate
 
 		private void Awake()
 		{
-			SetRateScore(1, false);
+			SetRateScore(MinRateScore, false);
 			UpdateCanvasScaler();
 			InputUtility.CreateEventSystem(-1);
 		}
