@@ -3,6 +3,6 @@ namespace HyperCasual.Storages {
         /// <summary>
         /// Info level logs every save and each missing key.
         /// </summary>
-        public static HyperCasual.Storages.LogLevel LogLevel = HyperCasual.Storages.LogLevel.Info;
+        public static LogLevel LogLevel = LogLevel.Info;
     }
 }
