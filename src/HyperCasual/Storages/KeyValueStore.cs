@@ -226,7 +226,7 @@ namespace HyperCasual.Storages {
             }
         }
 
-        public System.Collections.Generic.IEnumerator<string> Keys {
+        public IEnumerator<string> Keys {
             get {
                 return keyValues.Keys.GetEnumerator();
             }
