@@ -359,19 +359,15 @@ namespace HyperCasual.StageSystem {
         /// replaced by 80.
         /// </summary>
         public static StageScoreManager CreateLowerIsBetter(string name = StageScoreManager.DefaultKey) {
-            var manager = new StageScoreManager(name,(pre,next) => pre > next , KeyValueStore.Repo);
-
-            return manager;
+            return new StageScoreManager(name,(pre,next) => pre > next , KeyValueStore.Repo);
         }
 
         public static StageScoreManager CreateForHardMode() {
-            var manager = new StageScoreManager("Hard");
-            return manager;
+            return new StageScoreManager("Hard");
         }
 
         public static StageScoreManager CreateForEasyMode() {
-            var manager = new StageScoreManager("Easy");
-            return manager;
+            return new StageScoreManager("Easy");
         }
 
         /// <summary>
