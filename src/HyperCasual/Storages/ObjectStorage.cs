@@ -157,8 +157,7 @@ namespace HyperCasual.Storages {
                         text = enc.DecryptString(text);
                     }
 
-                    var obj = JsonUtility.FromJson<T>(text);
-                    return obj;
+                    return JsonUtility.FromJson<T>(text);
                 } catch(Exception e) {
                     Debug.LogWarningFormat("Fail to parse json for key:{0}", key);
                     Debug.LogWarning(e);
