@@ -108,8 +108,7 @@ namespace HyperCasual.User
                 return howToUnlockText;
             }
 
-            var type = Type;
-            switch (type)
+            switch (Type)
             {
                 case AchievementType.TotalGames:
                     return string.Format("Play {0} times", Value);
