@@ -88,9 +88,9 @@ public class CarSkin : MapObject
     public virtual void BecomeReplica(){
         rendererTransList = new List<Renderer>();
         GetChildren(gameObject, ref rendererTransList);
-        for(int i = rendererTransList.Count, num = 0; num < i; num++){
-            rendererTransList[num].gameObject.layer = LayerMask.NameToLayer("UI Obj");
-            rendererTransList[num].shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+        for(int count = rendererTransList.Count, i = 0; i < count; i++){
+            rendererTransList[i].gameObject.layer = LayerMask.NameToLayer("UI Obj");
+            rendererTransList[i].shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
         }
     }
     /// <summary>
@@ -98,9 +98,9 @@ public class CarSkin : MapObject
     /// is never added.
     /// </summary>
     private void GetChildren(GameObject obj, ref List<Renderer> allChildren){
-        Transform tran = obj.GetComponentInChildren<Transform>();
-        if(tran.childCount == 0)return;
-        foreach(Transform t in tran){
+        Transform parent = obj.GetComponentInChildren<Transform>();
+        if(parent.childCount == 0)return;
+        foreach(Transform t in parent){
             var rend =  t.GetComponent<MeshRenderer>();
             if(rend != null){
                 allChildren.Add(rend);
@@ -114,19 +114,19 @@ public class CarSkin : MapObject
     /// </summary>
     public virtual void BecomeShadow(){
         partsColorList = new List<Color>();
-        for(int i = rendererTransList.Count, num = 0; num < i; num++){
+        for(int count = rendererTransList.Count, i = 0; i < count; i++){
             switch (matType) {
                 case MatType.Single:
-                    partsColorList.Add(rendererTransList[num].material.color);
-                    rendererTransList[num].material.color = Color.black;
+                    partsColorList.Add(rendererTransList[i].material.color);
+                    rendererTransList[i].material.color = Color.black;
                     break;
                 case MatType.Multi:
-                    Material[] allMats = rendererTransList[num].materials;
-                    for(int mm = 0; mm < allMats.Length; mm++){
-                        partsColorList.Add(allMats[mm].color);
-                        allMats[mm].color = Color.black;
+                    Material[] allMats = rendererTransList[i].materials;
+                    for(int j = 0; j < allMats.Length; j++){
+                        partsColorList.Add(allMats[j].color);
+                        allMats[j].color = Color.black;
                     }
-                    rendererTransList[num].materials = allMats;
+                    rendererTransList[i].materials = allMats;
                     break;
             }
         }
@@ -137,7 +137,7 @@ public class CarSkin : MapObject
     public virtual void BecomeNormal(){
         if(partsColorList == null || partsColorList.Count == 0) return;
         int rendCount = rendererTransList.Count;
-        int num2 = 0;
+        int colorIndex = 0;
         for(int i = 0; i < rendCount; i++){
             switch (matType) {
                 case MatType.Single:
@@ -147,13 +147,13 @@ public class CarSkin : MapObject
                     break;
                 case MatType.Multi:
                     Material[] allMats = rendererTransList[i].materials;
-                    for(int mm = 0; mm < allMats.Length; mm++){
-                        allMats[mm].color = partsColorList[num2];
-                        num2++;
+                    for(int j = 0; j < allMats.Length; j++){
+                        allMats[j].color = partsColorList[colorIndex];
+                        colorIndex++;
                         // Clamps to the last saved colour, so extra materials reuse it instead of
                         // indexing past the end.
-                        if(partsColorList.Count <= num2){
-                            num2 = partsColorList.Count - 1;
+                        if(partsColorList.Count <= colorIndex){
+                            colorIndex = partsColorList.Count - 1;
                         }
                     }
                     rendererTransList[i].materials = allMats;
