@@ -145,21 +145,21 @@ public abstract class BaseFloor : MapObject
 				Vector3 forward = this.PrevFloor.Forward;//一つ前の床の向きを加算
 				this.transform.forward = forward;
 				this.MoveWorldPos(this.PrevFloor.EndPos + this.Forward * this.roadWidth);//今の床の座標を更新
-				int ran = this.horizontalAngle - this.PrevFloor.HorizontalAngle;
-				if (ran != 0)
+				int turnAngle = this.horizontalAngle - this.PrevFloor.HorizontalAngle;
+				if (turnAngle != 0)
 				{//曲がり開始
 					// Pivot is a corner of the square of side roadWidth: half width times sqrt(2)
 					// at 135 or 225 degrees reaches the diagonal corner on the turn's inner side.
-					Vector3 center = this.MyWorldPos + Quaternion.Euler(0f, 135 + ((ran < 0) ? 90 : 0), 0f) * this.PrevFloor.Forward * (this.roadWidth * 0.5f) * Mathf.Sqrt(2f);
-					transform.RotateAround(center, Vector3.up, ran);//微調整で回す
+					Vector3 center = this.MyWorldPos + Quaternion.Euler(0f, 135 + ((turnAngle < 0) ? 90 : 0), 0f) * this.PrevFloor.Forward * (this.roadWidth * 0.5f) * Mathf.Sqrt(2f);
+					transform.RotateAround(center, Vector3.up, turnAngle);//微調整で回す
 				}
 				// Pivots about the back edge by the slope difference so both floors meet at the
 				// seam.
 				MyTrans.RotateAround(this.MyWorldPos - this.Forward * dist, MyTrans.right, this.slopeAngle - this.PrevFloor.SlopeAngle);
-				if (ran != 0)
+				if (turnAngle != 0)
 				{
 					// A turn leaves a wedge gap between floors; the filler mesh covers it.
-					PutFiller(0 < ran);
+					PutFiller(0 < turnAngle);
 				}
 			}
 		}
@@ -335,8 +335,8 @@ public abstract class BaseFloor : MapObject
 		Collider[] targets = Physics.OverlapBox(transform.position, new Vector3(width * 0.6f, 10f, 300f), Quaternion.Euler(Vector3.up * (float)rotateAngle), LayerMask.GetMask(new string[] { "Obstacle" }), QueryTriggerInteraction.Collide);
 		if (targets != null && targets.Length != 0)
 		{
-			int target = targets.Length;
-			for (int i = 0; i < target; i++)
+			int targetCount = targets.Length;
+			for (int i = 0; i < targetCount; i++)
 			{
 				targets[i].GetComponent<MapModel>().MapObj.Deactivate();
 			}
