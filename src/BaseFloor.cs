@@ -192,7 +192,7 @@ public abstract class BaseFloor : MapObject
 		{
 			return Vector3.Lerp(playerTrans.forward, currentForward, interval * 4f);
 		}
-		Vector3 facing = Vector3.Lerp(base.transform.forward, newFacing, 0.15f);
+		Vector3 facing = Vector3.Lerp(this.transform.forward, newFacing, 0.15f);
 		return Vector3.Lerp(playerTrans.forward, facing, interval * 4f);
 	}
 
@@ -255,14 +255,11 @@ public abstract class BaseFloor : MapObject
 		Vector3 pos = this.MyWorldPos;
 		// Half extents; width trimmed by 0.1 so obstacles on neighbouring floors are not caught.
 		Vector3 scale = new Vector3(roadLength / 2f, 3f, roadWidth / 2f - 0.1f);
-		int mask = LayerMask.GetMask(new string[]
-		{
-			"Obstacle"
-		});
+		int mask = LayerMask.GetMask("Obstacle");
 		return ObjectSearcher.GetObject(ObjectSearcher.Form.Box, pos, scale, mask)
-			.Select((Collider n) => n.GetComponent<MapModel>().MapObj)
-			.Where((MapObject n) => n.GetComponent<Train>() == null)
-			.ToArray<MapObject>();
+			.Select(n => n.GetComponent<MapModel>().MapObj)
+			.Where(n => n.GetComponent<Train>() == null)
+			.ToArray();
 	}
 
 	protected virtual Vector3 GetMaxPos(bool isRight, bool isShift = true)
@@ -332,7 +329,7 @@ public abstract class BaseFloor : MapObject
 		yield return null;
 		yield return null;
 		// Box is 300 long in z and 10 high, sweeping obstacles far along the given rotation.
-		Collider[] targets = Physics.OverlapBox(transform.position, new Vector3(width * 0.6f, 10f, 300f), Quaternion.Euler(Vector3.up * (float)rotateAngle), LayerMask.GetMask(new string[] { "Obstacle" }), QueryTriggerInteraction.Collide);
+		Collider[] targets = Physics.OverlapBox(transform.position, new Vector3(width * 0.6f, 10f, 300f), Quaternion.Euler(Vector3.up * (float)rotateAngle), LayerMask.GetMask("Obstacle"), QueryTriggerInteraction.Collide);
 		if (targets != null && targets.Length != 0)
 		{
 			int targetCount = targets.Length;
@@ -379,7 +376,7 @@ public abstract class BaseFloor : MapObject
 			points2.Add((prevLeft + myLeft) * 0.5f + Quaternion.Euler(0f, 90f, 0f) * (this.PrevFloor.Forward + this.Forward).normalized * this.roadWidth * 0.01f);
 			points2.Add(myLeft);
 		}
-		Transform meshMaker = Dralavel.SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
+		Transform meshMaker = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
 		MeshMaker maker = meshMaker.GetComponent<MeshMaker>();
 		int divisionCount = 10;
 		Vector3 forward = this.Forward;
@@ -404,7 +401,7 @@ public abstract class BaseFloor : MapObject
 			}
 			infos.Add(info);
 		}
-		maker.MakeMesh(infos, Dralavel.SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat, false, 0f);
+		maker.MakeMesh(infos, SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat, false, 0f);
 		meshMaker.transform.position = startPos;
 	}
 
