@@ -81,18 +81,18 @@ public class BilliardsCarRoad : BilliardsRoad
 
 	private void PutObstacle(Vector3 spawnPos, bool isRight)
 	{
-		float count = UnityEngine.Random.value;
+		float roll = UnityEngine.Random.value;
 		// Below level 30: taxi 30%, car 45%, bus 25%. From level 30: taxi 25%, car 40%, bus 35%,
 		// so more buses.
 		if (this.currentLevel < 30)
 		{
-			if (count < 0.3f)
+			if (roll < 0.3f)
 			{
 				// Travel distance is (laneLength + LengthBuffer) times 3.3, beyond the lane
 				// itself.
 				this.SpawnObstacle(SpawnerType.Taxi, spawnPos, isRight, (this.laneLength + LengthBuffer) * 3.3f, this.speedRate);
 			}
-			else if (count < 0.75f)
+			else if (roll < 0.75f)
 			{
 				this.SpawnObstacle(SpawnerType.Car, spawnPos, isRight, (this.laneLength + LengthBuffer) * 3.3f, this.speedRate);
 			}
@@ -101,11 +101,11 @@ public class BilliardsCarRoad : BilliardsRoad
 				this.SpawnObstacle(SpawnerType.Bus, spawnPos, isRight, (this.laneLength + LengthBuffer) * 3.3f, this.speedRate);
 			}
 		}
-		else if (count < 0.25f)
+		else if (roll < 0.25f)
 		{
 			this.SpawnObstacle(SpawnerType.Taxi, spawnPos, isRight, (this.laneLength + LengthBuffer) * 3.3f, this.speedRate);
 		}
-		else if (count < 0.65f)
+		else if (roll < 0.65f)
 		{
 			this.SpawnObstacle(SpawnerType.Car, spawnPos, isRight, (this.laneLength + LengthBuffer) * 3.3f, this.speedRate);
 		}
