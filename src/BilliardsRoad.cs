@@ -186,8 +186,7 @@ public class BilliardsRoad : AirSpace {
 
         // Eases the player toward the road direction; with interval as frame time this closes
         // about three times the gap per second.
-        var forward = Vector3.Lerp(playerTrans.forward, transform.forward, interval * 3f);
-        return forward;
+        return Vector3.Lerp(playerTrans.forward, transform.forward, interval * 3f);
     }
 
     public override bool IsReached(Transform playerTrans) {
