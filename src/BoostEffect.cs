@@ -47,8 +47,8 @@ public class BoostEffect : BaseEffect
 
         // The main module is a struct view onto the particle system, so assigning to the copy
         // still changes the system.
-        var startColor = MyEffect.main;
-        startColor.startColor = newMinMaxColor;
+        var main = MyEffect.main;
+        main.startColor = newMinMaxColor;
     }
 
     //エフェクトが効きっぱなしにならないように変更する

@@ -14,11 +14,11 @@ public class ExplodeCircleEffect : BaseEffect
     public override void PlayEffect<T>(T param)
     {
         //サイズを変更する
-        var shapeSize = MyEffect.main;
-        var startSize = shapeSize.startSize;
+        var main = MyEffect.main;
+        var startSize = main.startSize;
         // The param must be a float; an int in a boxed cast throws even though it could convert.
         startSize.constant = (float)(object)param;
-        shapeSize.startSize = startSize;
+        main.startSize = startSize;
 
         Play();
     }
