@@ -23,8 +23,8 @@ public class ContinueSystem : MonoBehaviour {
 			onTimeOut ();
 			return;
 		}
-		var currentTime = timeLimit - Time.unscaledTime;
-		onCountDown (currentTime);
+		var remainingTime = timeLimit - Time.unscaledTime;
+		onCountDown (remainingTime);
 	}
 	#endregion
 	#region Public
