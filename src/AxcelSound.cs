@@ -13,7 +13,7 @@ public class AxcelSound : BaseCarParts
     private AudioSource myAudio;
     private bool isInit;
 
-    private Coroutine rollCor = null;
+    private Coroutine soundCor = null;
 
     private float prevPicth;
     private float baseVolume;
@@ -26,11 +26,11 @@ public class AxcelSound : BaseCarParts
     public override void Activate()
     {
         // Stopping the previous loop first keeps at most one pitch coroutine running.
-        if(rollCor != null)
+        if(soundCor != null)
         {
-            StopCoroutine(rollCor);
+            StopCoroutine(soundCor);
         }
-        rollCor = StartCoroutine(Sound());
+        soundCor = StartCoroutine(Sound());
         myAudio.volume = baseVolume;
         myAudio.Play();
 
@@ -48,20 +48,20 @@ public class AxcelSound : BaseCarParts
 
     public override void Deactivate()
     {
-        if(rollCor != null)
+        if(soundCor != null)
         {
-            StopCoroutine(rollCor);
+            StopCoroutine(soundCor);
         }
         myAudio.Stop();
     }
 
     public override void Reactivate()
     {
-        if(rollCor != null)
+        if(soundCor != null)
         {
-            StopCoroutine(rollCor);
+            StopCoroutine(soundCor);
         }
-        rollCor = StartCoroutine(Sound());
+        soundCor = StartCoroutine(Sound());
         myAudio.volume = baseVolume;
         myAudio.Play();
     }
