@@ -59,10 +59,10 @@ public class BarrierEffect : BaseEffect
         }
 
         //当たった相手の情報を取得する
-        var hitMapModel = (Obstacle)coll.GetComponent<MapModel>().MapObj;
+        var hitObstacle = (Obstacle)coll.GetComponent<MapModel>().MapObj;
 
         //当たった相手に障害物を消させる
-        hitMapModel.OnCrashBarrier(this.transform.position);
+        hitObstacle.OnCrashBarrier(this.transform.position);
     }
 
     //時限式のコルーチン
