@@ -72,11 +72,11 @@ public class CrossingAlarm : MapObject {
 
 		// Sounds play only near the player; the train sound follows the alarm by 1.2 s.
 		if(IsNearPlayer()){
-			var myAudio = SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundType.SE, alartSound, transform, SoundManager.Space.ThreeD, volume: 0.8f);
+			var audioId = SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundType.SE, alartSound, transform, SoundManager.Space.ThreeD, volume: 0.8f);
 			StartCoroutine(Delay(1.2f, () => {
 				var thUniqueID = SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundType.SE, trainSound, transform, SoundManager.Space.ThreeD, volume: 0.8f);
 			}));
-			SingletonMonoBehaviour<SoundManager>.Instance.SetUpThreeDSound(myAudio, 0, 0, 12);
+			SingletonMonoBehaviour<SoundManager>.Instance.SetUpThreeDSound(audioId, 0, 0, 12);
 		}
 
 		// Six toggles at 0.1 s give about 0.6 s of alternating flashing before the train spawns.
