@@ -32,9 +32,9 @@ public class GetCoinEffect : uGUIParts
 
     protected virtual void PlayAnimation(ImageParts target, Vector3 start)
     {
-        Vector2 hoge = UnityEngine.Random.insideUnitCircle * circleDistance;
+        Vector2 offset = UnityEngine.Random.insideUnitCircle * circleDistance;
         // End is a random point within circleDistance, 250 units by default, of start.
-        Vector3 end = start + new Vector3(hoge.x, hoge.y);
+        Vector3 end = start + new Vector3(offset.x, offset.y);
 
         target.transform.localScale = Vector3.one;
         target.Activate();

@@ -17,8 +17,8 @@ public class GetCoinEffectOnWorld : GetCoinEffect
     /// </summary>
     protected override void PlayAnimation(ImageParts target, Vector3 start)
     {
-        Vector2 hoge = UnityEngine.Random.insideUnitCircle * circleDistance;
-        Vector3 end = new Vector3(hoge.x, hoge.y);
+        Vector2 offset = UnityEngine.Random.insideUnitCircle * circleDistance;
+        Vector3 end = new Vector3(offset.x, offset.y);
 
         // Scale, rotation and position are set before Activate, so each coin starts centred and
         // unrotated whatever its earlier state.
