@@ -103,11 +103,11 @@ public class HoldGauge : GaugeParts
 
     private void SyncPos()
     {
-        Vector3 screenPos = playerProvider.MyWorldPos;
-        screenPos.z -= 1.7f;
+        Vector3 worldPos = playerProvider.MyWorldPos;
+        worldPos.z -= 1.7f;
         // Target is 1.7 units behind the player in z. With smooth 8 at 60 fps it moves about 13%
         // of the remaining distance each frame.
-        rectTrans.position = Vector3.Lerp(rectTrans.position, RectTransformUtility.WorldToScreenPoint(Camera.main, screenPos), Time.deltaTime * smooth);
+        rectTrans.position = Vector3.Lerp(rectTrans.position, RectTransformUtility.WorldToScreenPoint(Camera.main, worldPos), Time.deltaTime * smooth);
     }
 
     /// <summary> 押している間の増加 </summary>
@@ -127,7 +127,7 @@ public class HoldGauge : GaugeParts
     }
 
     /// <summary> 離している間の減少 </summary>
-    private void DecreaseGauge(float airRate)
+    private void DecreaseGauge(float rate)
     {
         if(fillArea.FillAmount == minValue)
             return;
@@ -139,7 +139,7 @@ public class HoldGauge : GaugeParts
         if (playerProvider.MyMode == PlayerState.Mode.PowerUp)
             adjust = 2.5f;
 
-        float nextRate = Mathf.Clamp(fillArea.FillAmount - progressSpeed * adjust * Time.deltaTime * airRate, minValue, maxValue);
+        float nextRate = Mathf.Clamp(fillArea.FillAmount - progressSpeed * adjust * Time.deltaTime * rate, minValue, maxValue);
         UpdateFillAmount(nextRate, 0.1f);
 
         if (nextRate <= minValue)
