@@ -163,10 +163,10 @@ public class Obstacle : MapObject
         var dir = (playerTrans.forward + transform.forward).normalized;
         // The torque axis is the push direction turned 90 degrees about y, so the car rolls
         // sideways across its path.
-        var vec = Quaternion.Euler(0, 90, 0) * dir;
+        var torqueAxis = Quaternion.Euler(0, 90, 0) * dir;
         // The push grows with the speed ratio; it is 1 when speedRate is 1, so the impulse is 4.
-        rb.AddForce(dir * 4f * ((float)currentSpeed / speed), ForceMode.Impulse);
-        rb.AddTorque(vec * 10 * Mathf.PI, ForceMode.Impulse);
+        rb.AddForce(dir * 4f * (currentSpeed / speed), ForceMode.Impulse);
+        rb.AddTorque(torqueAxis * 10 * Mathf.PI, ForceMode.Impulse);
     }
 
     /// <summary>
@@ -176,10 +176,10 @@ public class Obstacle : MapObject
     public override void Lanch()
     {
         Stop(null);
-        var vec = transform.position + Vector3.forward * 5 + Vector3.up * 4;
+        var targetPos = transform.position + Vector3.forward * 5 + Vector3.up * 4;
         transform.Rotate(Vector3.right * 40, Space.World);
         mapModel.UpdateCollisionEnable(false);
-        MoveWorldPos(vec, 0.3f, () =>
+        MoveWorldPos(targetPos, 0.3f, () =>
         {
             ScoreManager.Instance.Increase(LevelManager.Instance.ShownCurrentLevel * 10, MyWorldPos);
             StartCoroutine(Explode());
@@ -190,11 +190,11 @@ public class Obstacle : MapObject
     {
         Stop(null);
         var rVec = (transform.position - centerPos).normalized;
-        var vec = transform.position + rVec * 2 + Vector3.up * 4;
+        var targetPos = transform.position + rVec * 2 + Vector3.up * 4;
         // Tilts the car away from the barrier centre before it flies off.
-        transform.up = (vec - transform.position).normalized;
+        transform.up = (targetPos - transform.position).normalized;
         mapModel.UpdateCollisionEnable(false);
-        MoveWorldPos(vec, 0.2f, () =>
+        MoveWorldPos(targetPos, 0.2f, () =>
         {
             StartCoroutine(Explode());
         });
