@@ -14,15 +14,15 @@ public class NearMissArea : MonoBehaviour
         if (playerProvider.MyState == ActorState.State.Ignore) return;
 
         var addScore = LevelManager.Instance.CurrentAddScore;
-        var vec = coll.transform.position;
+        var popupPos = coll.transform.position;
         // The popup position is the obstacle point nearest this area's centre.
-        vec = coll.ClosestPoint(transform.position);
+        popupPos = coll.ClosestPoint(transform.position);
         // A popup within one unit of the centre is pushed two units to its side so it does not sit
         // on the player.
-        if (Mathf.Abs(vec.x - transform.position.x) < 1){
-            vec.x = vec.x + ((vec.x < transform.position.x ) ? -2 : 2);
+        if (Mathf.Abs(popupPos.x - transform.position.x) < 1){
+            popupPos.x = popupPos.x + ((popupPos.x < transform.position.x ) ? -2 : 2);
         }
-        ScoreManager.Instance.Increase(addScore, vec, LanguageTranslater.Loc("play.nearmiss"));
+        ScoreManager.Instance.Increase(addScore, popupPos, LanguageTranslater.Loc("play.nearmiss"));
         // Counts every entry, so one obstacle that re-enters scores again.
         playerProvider.TotalNearMissCount ++;
     }
