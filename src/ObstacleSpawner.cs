@@ -62,9 +62,9 @@ public class ObstacleSpawner : MonoBehaviour {
             yield return null;
         }
         // Between 1 and 3 cars are placed, each 8 to 20 units farther along the lane.
-        int n = Random.Range(1, 4);
+        int count = Random.Range(1, 4);
         var startPoint = transform.position;
-        for (int i = 0; i < n; i++) {
+        for (int i = 0; i < count; i++) {
             startPoint += transform.forward * Random.Range(8f, 20f);
             Spawn(startPoint);
             yield return null;
@@ -72,14 +72,14 @@ public class ObstacleSpawner : MonoBehaviour {
     }
 
     void Spawn(Vector3 spawnPos) {
-        float n = Random.value;
+        float rate = Random.value;
         // Below level 30 the mix is 30% taxi, 45% car and 25% bus. From level 30 on it is 25%
         // taxi, 40% car and 35% bus.
         if(currentLevel < 30) {
-            if (n < 0.3f) {
+            if (rate < 0.3f) {
                 Spawn(SpawnerType.Taxi, spawnPos);
             }
-            else if (n < 0.75f) {
+            else if (rate < 0.75f) {
                 Spawn(SpawnerType.Car, spawnPos);
             }
             else {
@@ -87,10 +87,10 @@ public class ObstacleSpawner : MonoBehaviour {
             }
         }
         else {
-            if (n < 0.25f) {
+            if (rate < 0.25f) {
                 Spawn(SpawnerType.Taxi, spawnPos);
             }
-            else if (n < 0.65f) {
+            else if (rate < 0.65f) {
                 Spawn(SpawnerType.Car, spawnPos);
             }
             else {
