@@ -91,7 +91,7 @@ public class NewColorButton : ButtonParts
 
     protected override void OnClick()
     {
-        AdManager.Instance.ShowRewardBasedVideoWithKey(DralavelAdManager.Instance.GetNewColorKey, n => {
+        AdManager.Instance.ShowRewardBasedVideoWithKey(DralavelAdManager.Instance.GetNewColorKey, _reward => {
             skinList.ShowNewColor();
             // After granting a colour the button stays up only if another rewarded video is
             // already loaded.
