@@ -69,11 +69,11 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedInt(Key, CurrentLevel);
     }
 
-    public void ChangeLevel(int num)
+    public void ChangeLevel(int level)
     {
         // Saves the level without updating CurrentLevel; the new value is read back by Init after
         // Retry reloads the scene.
-        HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedInt(Key, num);
+        HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedInt(Key, level);
         SingletonMonoBehaviour<GameManager>.Instance.Retry();
     }
 }
