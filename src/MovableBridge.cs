@@ -43,11 +43,11 @@ public class MovableBridge : AirSpace {
         if (this.centerFloor == null) {
             return;
         }
-        centerFloor.sharedMaterial = Dralavel.SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat;
+        centerFloor.sharedMaterial = SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat;
 
         for (int cnt = 0; cnt < this.bridgePartsList.Count; cnt++) {
             var mat = this.bridgePartsList[cnt].sharedMaterial;
-            mat = Dralavel.SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
+            mat = SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
             this.bridgePartsList[cnt].sharedMaterial = mat;
         }
     }
