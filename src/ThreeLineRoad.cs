@@ -138,9 +138,9 @@ public class ThreeLineRoad : BilliardsRoad{
 		meshMakerList.Add(meshMaker);
 
 		//直線部分
-		Transform line2 = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
-		MeshMaker mm2 = line2.GetComponent<MeshMaker>();
-		line2.transform.position = Vector3.zero;
+		Transform lineMakerTrans = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
+		MeshMaker lineMaker = lineMakerTrans.GetComponent<MeshMaker>();
+		lineMakerTrans.transform.position = Vector3.zero;
 
 		var startPos = centerPos;
 		var endPos = floorForward;
@@ -154,11 +154,11 @@ public class ThreeLineRoad : BilliardsRoad{
 		meshInfos[meshInfos.Count-1].SetMeshWidth(startPos, endPos);
 		meshInfos.Add(new MeshInfo(Vector3.Lerp(startPos2, endPos2, 0.5f), prevFloorForward));
 		meshInfos[meshInfos.Count-1].SetMeshWidth(startPos2, endPos2);
-		mm2.MakeMesh(meshInfos, SingletonMonoBehaviour<EnvironmentManager>.Instance.AdditionalLineMat, false, 0.02f);
+		lineMaker.MakeMesh(meshInfos, SingletonMonoBehaviour<EnvironmentManager>.Instance.AdditionalLineMat, false, 0.02f);
 
 		// Offset back by lineDiff so the strip starts at the previous floor's edge.
-		line2.transform.position = floor + Vector3.up * 0.03f - prevFloorForward * lineDiff;
-		meshMakerList.Add(mm2);
+		lineMakerTrans.transform.position = floor + Vector3.up * 0.03f - prevFloorForward * lineDiff;
+		meshMakerList.Add(lineMaker);
 	}
 
 	protected override Dralavel.MapObject[] GetObstaclesOnRoad(){
