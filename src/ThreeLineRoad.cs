@@ -46,7 +46,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		lineDiff = roadWidth / Mathf.Cos((90 - Mathf.Abs(directAngle)) * Mathf.Deg2Rad);
 		Vector3 roundWorldPos = EndPos + PrevFloor.Forward * lineDiff;
 		var forward = Quaternion.Euler(0, directAngle, 0) * Vector3.forward;
-		Vector3 worldPos = roundWorldPos + forward * (float)laneLength * 0.5f;
+		Vector3 worldPos = roundWorldPos + forward * laneLength * 0.5f;
 
 		var angLeft = -PrevFloor.Forward * Mathf.Sin((90 - Mathf.Abs(directAngle)) * Mathf.Deg2Rad) * roadWidth * 0.5f;
 		// The small lift keeps the road above the ground surface to avoid z-fighting.
@@ -92,7 +92,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		var floorForward = forward * (roadWidth / xlength) * (isClockwise ? -1 : 1);
 		var fChange = Quaternion.Euler(0, 90 * (isClockwise ? -1 : 1), 0) * forward * roadWidth;
 
-		var pForward = ((Component)PrevFloor).transform.forward;
+		var pForward = PrevFloor.transform.forward;
 		var eForward = transform.forward;
 
 		var bezierPosition = new List<Vector3>();
@@ -161,7 +161,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		meshMakerList.Add(lineMaker);
 	}
 
-	protected override Dralavel.MapObject[] GetObstaclesOnRoad(){
+	protected override MapObject[] GetObstaclesOnRoad(){
 		var center = MyWorldPos;
 		float z = Mathf.Abs(endTurnaroundPoint.transform.position.z - startTurnaroundPoint.transform.position.z) * 0.5f;
 		// Depth adds half the turnaround span and lineDiff so obstacles on the joint are caught
