@@ -78,10 +78,10 @@ public class ThreeLineRoad : BilliardsRoad{
 		// 0° gives min(1.2, 1) = 1; 90° gives 0.2, so sharper turns get a shorter filler offset.
 		float fillerMaxLength = Mathf.Min(1.2f - Mathf.Clamp01(Mathf.Abs(directAngle) / 90f), 1f);
 		Vector3 floorScale = new Vector3(0.1f, 1, 0.1f);
-		// Uses the signed angle, unlike line 39, so a negative directAngle gives a negative
+		// Uses the signed angle, unlike MakeRoad, so a negative directAngle gives a negative
 		// xlength and flips floorForward.
 		float xlength = Mathf.Cos((90 - directAngle) * Mathf.Deg2Rad);
-		// Caps the angle at 45; a negative directAngle stays negative.
+		// Caps the angle's size at 45; the sign is dropped.
 		int ang = Mathf.Min(Mathf.Abs(directAngle), 45);
 
 
