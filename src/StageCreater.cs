@@ -309,14 +309,14 @@ public class StageCreater : MonoBehaviour
                     return;
                 }
                 
-                BaseFloor temp = currentEndFloor.NextFloor;
+                BaseFloor nextFloor = currentEndFloor.NextFloor;
                 
                 if (currentEndFloor != null)
                 {
                     currentEndFloor.Deactivate();
                 }
             
-                currentEndFloor = temp;
+                currentEndFloor = nextFloor;
     
                 dis = nowTotalFloorId - currentEndFloor.TotalFloorId;
             }
@@ -326,14 +326,14 @@ public class StageCreater : MonoBehaviour
         
         if (afterRemoveFloorCount <= dis)
         {
-            BaseFloor temp = currentEndFloor.NextFloor;
+            BaseFloor nextFloor = currentEndFloor.NextFloor;
 
             if (currentEndFloor != null)
             {
                 currentEndFloor.Deactivate();
             }
             
-            currentEndFloor = temp;
+            currentEndFloor = nextFloor;
         }
     }
 }
