@@ -31,7 +31,7 @@ public class PlayerEffect : ActorEffect {
     private float explodeRange = 5f;
 
     [SerializeField]
-    private UnityEngine.Light frontlight;
+    private Light frontlight;
 
     private PlayerProvider provider;
 
@@ -97,7 +97,7 @@ public class PlayerEffect : ActorEffect {
 
     private void ShowBarrier()
     {
-        barrierEffect.PlayEffect<Vector3>(this.transform.position);
+        barrierEffect.PlayEffect(transform.position);
     }
 
     private void BecomeNormal()
@@ -179,7 +179,7 @@ public class PlayerEffect : ActorEffect {
 
     public void OnPraise()
     {
-        var praise = ((Component)(ObjectPutter.Instance.PutObject(SpawnerType.PraiseEffect))).GetComponent<BaseEffect>();
+        var praise = ObjectPutter.Instance.PutObject(SpawnerType.PraiseEffect).GetComponent<BaseEffect>();
         // The praise effect spawns 4 units in front of the car.
         praise.PlayEffect(transform.position + transform.forward * 4f);
     }
