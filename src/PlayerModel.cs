@@ -109,9 +109,9 @@ public class PlayerModel : ActorModel
 
 		// Atan2 returns -180 to 180, so the 120..240 branch below is only entered for angles
 		// between 120 and 180.
-		Vector3 vector = opp.MyWorldPos - transform.position;
-		float angle = Mathf.Atan2(vector.z, vector.x) * Mathf.Rad2Deg;
-		float side = vector.z < 0f ? 1f : -1f;
+		Vector3 direction = opp.MyWorldPos - transform.position;
+		float angle = Mathf.Atan2(direction.z, direction.x) * Mathf.Rad2Deg;
+		float side = direction.z < 0f ? 1f : -1f;
 
 		if (-60f < angle && angle < 60f)
 		{
@@ -165,8 +165,7 @@ public class PlayerModel : ActorModel
 		if (model != null)
 			Destroy(model.gameObject);
 
-		GameObject toInstantiate = modelPrefab;
-		model = Instantiate(toInstantiate);
+		model = Instantiate(modelPrefab);
 		model.name = Key;
 		model.tag = "Player";
 		model.layer = LayerMask.NameToLayer("Player");
