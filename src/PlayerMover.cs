@@ -122,7 +122,7 @@ public class PlayerMover : ActorMover
 
     void FixedUpdate()
     {
-        if ((int)PlayerState.State.Invalid == (int)provider.MyState)
+        if (PlayerState.State.Invalid == provider.MyState)
         {
             return;
         }
@@ -349,9 +349,9 @@ public class PlayerMover : ActorMover
         var yForward = Vector3.Lerp(opp.transform.forward, transform.forward, speedRate);
         // The torque axis is the push direction turned 90 degrees about Y, so the body tumbles
         // sideways to the impulse.
-        var force = Quaternion.Euler(0, 90, 0) * yForward;
+        var torqueAxis = Quaternion.Euler(0, 90, 0) * yForward;
         rb.AddForce(yForward * 5f, ForceMode.Impulse);
-        rb.AddTorque(force * 10f * Mathf.PI, ForceMode.Impulse);
+        rb.AddTorque(torqueAxis * 10f * Mathf.PI, ForceMode.Impulse);
     }
 
     void SetUpRigidbody()
