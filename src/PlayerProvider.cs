@@ -95,7 +95,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     public override void Activate()
     {
         // IsAir is reset after the listeners run, so a new run always starts grounded.
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onActivateAction))
+        if (!onActivateAction.IsNullOrEmpty())
         {
             onActivateAction();
         }
@@ -110,7 +110,7 @@ public class PlayerProvider : Dralavel.ActorProvider
         // The model is told about the crash before listeners, and both receive the same obstacle
         // and current speed rate; obstacle is null for wall, water and frame-out endings.
         playerModel.Deactivate(oppObstacle, CurrentSpeedRate);
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onDeactivateAction)) { return; }
+        if (onDeactivateAction.IsNullOrEmpty()) { return; }
         onDeactivateAction(oppObstacle, CurrentSpeedRate);
     }
 
@@ -127,17 +127,17 @@ public class PlayerProvider : Dralavel.ActorProvider
     {
         // Clears obstacles within a 5-unit sphere of the previous position before resuming, so the
         // car does not restart inside one of them.
-        var floatObjects = Dralavel.ObjectSearcher.GetObject(Dralavel.ObjectSearcher.Form.Sphere, playerModel.PrevPos, Vector3.one * 5f, LayerMask.GetMask("Obstacle")).Select((n) => n.GetComponent<Dralavel.MapModel>().MapObj).ToArray();
-        foreach (Dralavel.MapObject floatObject in floatObjects)
+        var nearObjects = Dralavel.ObjectSearcher.GetObject(Dralavel.ObjectSearcher.Form.Sphere, playerModel.PrevPos, Vector3.one * 5f, LayerMask.GetMask("Obstacle")).Select((n) => n.GetComponent<Dralavel.MapModel>().MapObj).ToArray();
+        foreach (Dralavel.MapObject nearObject in nearObjects)
         {
-            floatObject.Deactivate();
+            nearObject.Deactivate();
         }
         if (MyMode == PlayerState.Mode.PowerUp)
         {
             BecomeNormal();
         }
         // The state is reactivated even when nothing is subscribed to onReactivateAction.
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onReactivateAction)) { onReactivateAction(); }
+        if (!onReactivateAction.IsNullOrEmpty()) { onReactivateAction(); }
         playerState.Reactivate();
     }
 
@@ -149,7 +149,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     /// </summary>
     private void OnGoal()
     {
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onGoalAction))
+        if (!onGoalAction.IsNullOrEmpty())
         {
             onGoalAction();
         }
@@ -182,7 +182,7 @@ public class PlayerProvider : Dralavel.ActorProvider
                 break;
             case PlayerState.Mode.PowerUp:
                 // 障害物へ接触
-                if (!MulticastDelegateExtensions.IsNullOrEmpty(onBlowUpAction))
+                if (!onBlowUpAction.IsNullOrEmpty())
                 {
                     onBlowUpAction();
                 }
@@ -210,8 +210,8 @@ public class PlayerProvider : Dralavel.ActorProvider
         var isHit = Dralavel.ObjectSearcher.RaycastHit(Dralavel.ObjectSearcher.Form.Sphere, worldPos + Vector3.back * 0.37f, boxSize, Vector3.down, 0.72f, LayerMask.GetMask("Floor")) != null
             || Dralavel.ObjectSearcher.RaycastHit(Dralavel.ObjectSearcher.Form.Sphere, worldPos + Vector3.forward * 0.37f, boxSize, Vector3.down, 0.72f, LayerMask.GetMask("Floor")) != null;
         // 地面に接している状態の切り替わり時にアクションを行う
-        if (prevState == isHit && prevIsAir == IsAir) { return; }
-        prevState = isHit;
+        if (prevIsHit == isHit && prevIsAir == IsAir) { return; }
+        prevIsHit = isHit;
         prevIsAir = IsAir;
         if (IsAir && isHit)
         {
@@ -231,7 +231,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     public bool IsAir { get; private set; }
 
     /// <summary>1つ前の接触フラグ</summary>
-    private bool prevState;
+    private bool prevIsHit;
 
     /// <summary>1つ前の空中フラグ</summary>
     private bool prevIsAir;
@@ -271,7 +271,7 @@ public class PlayerProvider : Dralavel.ActorProvider
         // The player may have gone idle during the wait, and in that case no jump is reported.
         if (MyState == Dralavel.ActorState.State.Idle) { yield break; }
         IsAir = true;
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onJumpAction))
+        if (!onJumpAction.IsNullOrEmpty())
         {
             onJumpAction();
         }
@@ -290,7 +290,7 @@ public class PlayerProvider : Dralavel.ActorProvider
             StopCoroutine(jumpCor);
         }
         // IsAir is cleared before this check, so landing state is kept even with no listeners.
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onLandAction)) { return; }
+        if (onLandAction.IsNullOrEmpty()) { return; }
         onLandAction();
     }
 
@@ -303,7 +303,7 @@ public class PlayerProvider : Dralavel.ActorProvider
         // PowerUp and BecomeNormal only raise events; the mode itself is changed by whatever
         // subscribes, so with no listeners nothing changes.
         if (playerState.MyMode == PlayerState.Mode.PowerUp) { return; }
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onPowerUpAction)) { return; }
+        if (onPowerUpAction.IsNullOrEmpty()) { return; }
         onPowerUpAction();
     }
 
@@ -314,7 +314,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     public void BecomeNormal()
     {
         if (playerState.MyMode == PlayerState.Mode.Normal) { return; }
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onBecomeNormalAction)) { return; }
+        if (onBecomeNormalAction.IsNullOrEmpty()) { return; }
         onBecomeNormalAction();
     }
 
@@ -346,7 +346,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     /// <summary>ブレーキ開始</summary>
     public void OnBrake(float speedRate)
     {
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onBrakeAction)) { return; }
+        if (onBrakeAction.IsNullOrEmpty()) { return; }
         onBrakeAction(speedRate);
     }
 
@@ -356,7 +356,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     /// <summary>ブレーキ終了</summary>
     public void OnEndBrake(bool isMove)
     {
-        if (MulticastDelegateExtensions.IsNullOrEmpty(onEndBrakeAction)) { return; }
+        if (onEndBrakeAction.IsNullOrEmpty()) { return; }
         onEndBrakeAction(isMove);
     }
 
@@ -368,7 +368,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     {
         if (MyState == Dralavel.ActorState.State.Idle) { return; }
         // Listeners hear of the wall hit before power-up is cleared and the car deactivates.
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onCrashedWallAction))
+        if (!onCrashedWallAction.IsNullOrEmpty())
         {
             onCrashedWallAction();
         }
@@ -391,7 +391,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     private void CrashedObstacle()
     {
         // The failure reason is set even when nobody subscribes.
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onCrashedObstacleAction)) { onCrashedObstacleAction(); }
+        if (!onCrashedObstacleAction.IsNullOrEmpty()) { onCrashedObstacleAction(); }
         Dralavel.SingletonMonoBehaviour<Dralavel.PanelSwitcher>.Instance.GetPanel<Dralavel.ContinuePanel>(PanelType.Continue).FailureType = Dralavel.SingletonMonoBehaviour<DralavelAdManager>.Instance.GetCrashKey;
     }
 
@@ -402,7 +402,7 @@ public class PlayerProvider : Dralavel.ActorProvider
     public void OnSubmerged()
     {
         if (MyState == Dralavel.ActorState.State.Idle) { return; }
-        if (!MulticastDelegateExtensions.IsNullOrEmpty(onSubmergedAction))
+        if (!onSubmergedAction.IsNullOrEmpty())
         {
             onSubmergedAction();
         }
