@@ -151,19 +151,19 @@ public class PlayerState : ActorState
     /// <returns>実行順</returns>
     IEnumerator PlayPowerUp()
     {
-        float feedbackTreatment = 0.05f;
+        float vibrationInterval = 0.05f;
         // Sends eight quick pulses, 0.05 s apart (about 0.4 s in total), as the power-up begins.
         for (int i = 0; i < 8; i++)
         {
             SingletonMonoBehaviour<DralavelVibration>.Instance.LightVibrate();
-            yield return new WaitForSeconds(feedbackTreatment);
+            yield return new WaitForSeconds(vibrationInterval);
         }
 
         // Then pulses every 0.125 s (0.05 × 2.5) until the mode is no longer PowerUp.
         while (MyMode == Mode.PowerUp)
         {
             SingletonMonoBehaviour<DralavelVibration>.Instance.LightVibrate();
-            yield return new WaitForSeconds(feedbackTreatment * 2.5f);
+            yield return new WaitForSeconds(vibrationInterval * 2.5f);
         }
     }
 
