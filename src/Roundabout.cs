@@ -39,12 +39,12 @@ public class Roundabout : BilliardsRoad
     {
         startAngle = floorInfo.freeParam1;
         endAngle = floorInfo.freeParam2;
-        float spawnInterval = floorInfo.freeParam3;
+        float speedRate = floorInfo.freeParam3;
         float roadHalfWidth = roadWidth / 2;
 
         // Placement walks forward along +z: side road, then the radius to the centre, then the
         // radius again to the exit, then another side road.
-        Vector3 currentPos = Vector3.zero; ;
+        Vector3 currentPos = Vector3.zero;
         if (PrevFloor == null)
         {
             // With no previous floor the roundabout starts three road widths behind the origin.
@@ -85,13 +85,13 @@ public class Roundabout : BilliardsRoad
         spawnerTrans.SetPositionAndRotation(obstaclePosTrans.position, obstaclePosTrans.rotation);
 
         obstacleSpawner = spawnerTrans.GetComponent<ObstacleSpawner>();
-        obstacleSpawner.Activate(this, spawnInterval, () => Random.Range(1f, 3f), false);
+        obstacleSpawner.Activate(this, speedRate, () => Random.Range(1f, 3f), false);
 
         // Obstacle paths sit 180 degrees from the configured angles, on a ring 2 units outside the
         // player's radius.
         startObstacleTurnaroundPoint.transform.position = GetRoundPoint(startAngle + 180, radius + 2);
-        Vector3[] obsesterWaipoints = GetWayPoints(GetRoundPoint(startAngle + 180, radius + 2), startAngle + 180, endAngle + 180, +0.5f);
-        startObstacleTurnaroundPoint.Init(obsesterWaipoints);
+        Vector3[] obstacleWayPoints = GetWayPoints(GetRoundPoint(startAngle + 180, radius + 2), startAngle + 180, endAngle + 180, +0.5f);
+        startObstacleTurnaroundPoint.Init(obstacleWayPoints);
 
         endObstacleTurnaroundPoint.transform.position = GetRoundPoint(endAngle + 180, radius + 7);
 
@@ -164,7 +164,7 @@ public class Roundabout : BilliardsRoad
 
     }
 
-    public override void Reached(Transform cTrans)
+    public override void Reached(Transform playerTrans)
     {
         // The player is taken off kinematic control while it follows the waypoint path; Passed
         // restores it.
@@ -172,7 +172,7 @@ public class Roundabout : BilliardsRoad
         playerMover.IsKinematic = false;
         playerMover.WayPointMover.Init(wayPoints);
 
-        base.Reached(cTrans);
+        base.Reached(playerTrans);
     }
 
     public override void Passed()
