@@ -119,9 +119,9 @@ public class ScrollSnap : ScrollRect
 
         if (horizontal && horizontalPages > 0)
         {
-            float i = normalizedPosition.x / hPerPage;
+            float page = normalizedPosition.x / hPerPage;
 
-            hIndex = Mathf.RoundToInt(i);
+            hIndex = Mathf.RoundToInt(page);
             // Clamped to the last page, so an overscroll past the end snaps back onto it.
             hIndex = Mathf.Clamp(hIndex, 0, horizontalPages - 1);
             this.hIndex = hIndex;
