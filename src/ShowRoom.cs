@@ -152,8 +152,6 @@ public class ShowRoom : MapObject
         // returns early instead of starting a second one.
         this.colorId = colorId;
 
-        var basePosition = MyLocalRotation;
-
         // The guard window stays up for the whole 2 s spin and is removed only when the new colour
         // is swapped in.
         guardWindow.Activate();
