@@ -94,10 +94,10 @@ public class SideDashRoad : SideSingleRoad
     /// </summary>
     protected override void PutObstacle(Vector3 spawnPos, bool isRightLane)
     {
-        float SpawnDashCarThreshold = UnityEngine.Random.value;
+        float dashCarRoll = UnityEngine.Random.value;
 
         // The dash car roll comes first; only if it fails does the taxi, car or bus split apply.
-        if (SpawnDashCarThreshold < spawnDashCarThreshold)      // 비율을 맞추기 위해
+        if (dashCarRoll < spawnDashCarThreshold)      // 비율을 맞추기 위해
         {
             SpawnObstacle(SpawnerType.DashCar, spawnPos, isRightLane, speedRate);
             return;
