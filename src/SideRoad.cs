@@ -100,7 +100,7 @@ public class SideRoad : BaseSide
     protected virtual IEnumerator SpawnObstacle(Func<float> interval)
     {
         // interval() is called only once, so each loop keeps the same gap for its whole life.
-        WaitForSeconds interval2 = new WaitForSeconds(interval());
+        WaitForSeconds wait = new WaitForSeconds(interval());
 
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.3F, 2F));
 
@@ -111,12 +111,12 @@ public class SideRoad : BaseSide
             // The two lanes take turns, each waiting the same interval before the next spawn.
             PutObstacle(pos, false);
 
-            yield return interval2;
+            yield return wait;
 
             pos = GetMaxPos(true, true);
             PutObstacle(pos, true);
 
-            yield return interval2;
+            yield return wait;
         }
     }
 
