@@ -39,16 +39,15 @@ public class SideRoundabout : BaseSide
         endAngle = floorInfo.freeParam2;
         
         float speed = floorInfo.freeParam3;
-        float sideRoundabout = floor.RoadWidth / 2f;
         
         startObstacleTrans.transform.localRotation = Quaternion.Euler(Vector3.up * startAngle);
         endObstacleTrans.transform.localRotation = Quaternion.Euler(Vector3.up * endAngle);
         
         
-        Transform obj = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.ObstacleSpawner);
-        obj.SetPositionAndRotation(obstaclePosTrans.position, obstaclePosTrans.rotation);
+        Transform spawnerTrans = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.ObstacleSpawner);
+        spawnerTrans.SetPositionAndRotation(obstaclePosTrans.position, obstaclePosTrans.rotation);
 
-        obstacleSpawner = obj.GetComponent<ObstacleSpawner>();
+        obstacleSpawner = spawnerTrans.GetComponent<ObstacleSpawner>();
         
         // Spawn interval is drawn fresh from 1 to 3 seconds each time the spawner asks.
         obstacleSpawner.Activate(floor, speed, () => Random.Range(1f, 3f), false);
@@ -82,7 +81,7 @@ public class SideRoundabout : BaseSide
 
     /// <summary>
     /// Builds a 15-degree waypoint arc from one angle to the other, ending with two points leading
-    /// outward. Example: from 0 to 90 gives idx 5, so the loop adds the 30 to 75 degree points.
+    /// outward. Example: from 0 to 90 gives wayPointCount 5, so the loop adds the 30 to 75 degree points.
     /// </summary>
     private Vector3[] GetWayPoints(Vector3 diff,Vector3 startPos, float from, float to, float radiusDiff)
     {
@@ -93,7 +92,7 @@ public class SideRoundabout : BaseSide
             to += 360f;
         }
         
-        int idx = (int)(Mathf.Abs(from - to) / 15f) - 1;
+        int wayPointCount = (int)(Mathf.Abs(from - to) / 15f) - 1;
         
         waypoints.Add(diff + startPos);
         
@@ -103,18 +102,18 @@ public class SideRoundabout : BaseSide
 
         // The first 15-degree step is added above with a midpoint for a smoother entry, so the
         // loop starts at i = 1.
-        for (int i = 1; i < idx; i++)
+        for (int i = 1; i < wayPointCount; i++)
         {
-            float radian = from + ((i + 1) * 15f);
+            float angle = from + ((i + 1) * 15f);
             
-            pos = GetRoundPoint(radian, radius + radiusDiff);
+            pos = GetRoundPoint(angle, radius + radiusDiff);
             waypoints.Add(diff + pos);
         }
         
-        Vector3 pos2 = GetRoundPoint(to, radius + 2);
+        Vector3 lastPos = GetRoundPoint(to, radius + 2);
         // Midpoint between the last ring point and the exit point at radius + 2 smooths the exit.
-        waypoints.Add(diff  + Vector3.Slerp(pos, pos2, 0.5f));
-        waypoints.Add(diff + pos2);
+        waypoints.Add(diff  + Vector3.Slerp(pos, lastPos, 0.5f));
+        waypoints.Add(diff + lastPos);
 
         waypoints.Add(diff + GetRoundPoint(to, radius + 5));
         waypoints.Add(diff + GetRoundPoint(to, radius + 10));
