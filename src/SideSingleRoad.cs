@@ -75,11 +75,11 @@ public class SideSingleRoad : SideRoad
         yield return null;
         yield return null;
         
-        int randNum = Random.Range(1, 4);
+        int spawnCount = Random.Range(1, 4);
         
         Vector3 spawnPos = GetMaxPos(isRightStraight, false);
 
-        for (int i = 0; i < randNum; i++)
+        for (int i = 0; i < spawnCount; i++)
         {
             // Each initial vehicle is 8 to 20 units further along than the last, so 1 to 3
             // vehicles are placed in order.
