@@ -47,10 +47,7 @@ public class SkinTable : ScriptableObject
 
         // An out-of-range colorId is clamped to the last colour; an empty skins list would index
         // -1 and throw.
-        GameObject skin = skinInfo.skins[ Mathf.Min(colorId, skinInfo.skins.Count-1)];
-        
-
-        return skin;
+        return skinInfo.skins[ Mathf.Min(colorId, skinInfo.skins.Count-1)];
     }
 }
 
