@@ -47,8 +47,8 @@ public class SpecialCarSkin : CarSkin
         base.BecomeReplica();
         particleTransList = new List<Transform>();
         GetParticleChildren(boostEffect.gameObject, ref particleTransList);
-        for(int i = particleTransList.Count, num = 0; num < i; num++){
-            particleTransList[num].gameObject.layer = LayerMask.NameToLayer("UI Obj");
+        for(int count = particleTransList.Count, i = 0; i < count; i++){
+            particleTransList[i].gameObject.layer = LayerMask.NameToLayer("UI Obj");
         }
         boostEffect.ShowReplica();
     }
@@ -56,9 +56,9 @@ public class SpecialCarSkin : CarSkin
     /// Same walk as GetChildren but collects transforms that hold a ParticleSystem.
     /// </summary>
     private void GetParticleChildren(GameObject obj, ref List<Transform> allChildren){
-        Transform tran = obj.GetComponentInChildren<Transform>();
-        if(tran.childCount == 0)return;
-        foreach(Transform t in tran){
+        Transform parent = obj.GetComponentInChildren<Transform>();
+        if(parent.childCount == 0)return;
+        foreach(Transform t in parent){
             if(t.GetComponent<ParticleSystem>() != null){
                 allChildren.Add(t);
             }
