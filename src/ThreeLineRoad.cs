@@ -46,7 +46,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		lineDiff = roadWidth / Mathf.Cos((90 - Mathf.Abs(directAngle)) * Mathf.Deg2Rad);
 		Vector3 roundWorldPos = EndPos + PrevFloor.Forward * lineDiff;
 		var forward = Quaternion.Euler(0, directAngle, 0) * Vector3.forward;
-		Vector3 worldPos = roundWorldPos + forward * (float)laneLength * 0.5f;
+		Vector3 worldPos = roundWorldPos + forward * laneLength * 0.5f;
 
 		var angLeft = -PrevFloor.Forward * Mathf.Sin((90 - Mathf.Abs(directAngle)) * Mathf.Deg2Rad) * roadWidth * 0.5f;
 		// The small lift keeps the road above the ground surface to avoid z-fighting.
@@ -78,7 +78,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		// 0° gives min(1.2, 1) = 1; 90° gives 0.2, so sharper turns get a shorter filler offset.
 		float fillerMaxLength = Mathf.Min(1.2f - Mathf.Clamp01(Mathf.Abs(directAngle) / 90f), 1f);
 		Vector3 floorScale = new Vector3(0.1f, 1, 0.1f);
-		// Uses the signed angle, unlike line 39, so a negative directAngle gives a negative
+		// Uses the signed angle, unlike MakeRoad, so a negative directAngle gives a negative
 		// xlength and flips floorForward.
 		float xlength = Mathf.Cos((90 - directAngle) * Mathf.Deg2Rad);
 		// Caps the angle at 45; a negative directAngle stays negative.
@@ -92,7 +92,7 @@ public class ThreeLineRoad : BilliardsRoad{
 		var floorForward = forward * (roadWidth / xlength) * (isClockwise ? -1 : 1);
 		var fChange = Quaternion.Euler(0, 90 * (isClockwise ? -1 : 1), 0) * forward * roadWidth;
 
-		var pForward = ((Component)PrevFloor).transform.forward;
+		var pForward = PrevFloor.transform.forward;
 		var eForward = transform.forward;
 
 		var bezierPosition = new List<Vector3>();
@@ -130,17 +130,17 @@ public class ThreeLineRoad : BilliardsRoad{
 
 		// Half-width diagonal out of the previous floor's centre, pulled back by the filler length
 		// and pushed forward by lineDiff.
-		var floor = prevFloorPos +
+		var fillerPos = prevFloorPos +
 					Quaternion.Euler(0, 45 * (isClockwise ? 1f : -1f), 0) *
 					prevFloorForward * (roadWidth*0.5f) * Mathf.Sqrt(2) +
 					-prevFloorForward * 0.3f * fillerMaxLength + prevFloorForward * lineDiff;
-		meshMakerTrans.transform.position = floor + Vector3.up * 0.03f;
+		meshMakerTrans.transform.position = fillerPos + Vector3.up * 0.03f;
 		meshMakerList.Add(meshMaker);
 
 		//直線部分
-		Transform line2 = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
-		MeshMaker mm2 = line2.GetComponent<MeshMaker>();
-		line2.transform.position = Vector3.zero;
+		Transform lineTrans = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
+		MeshMaker lineMaker = lineTrans.GetComponent<MeshMaker>();
+		lineTrans.transform.position = Vector3.zero;
 
 		var startPos = centerPos;
 		var endPos = floorForward;
@@ -154,14 +154,14 @@ public class ThreeLineRoad : BilliardsRoad{
 		meshInfos[meshInfos.Count-1].SetMeshWidth(startPos, endPos);
 		meshInfos.Add(new MeshInfo(Vector3.Lerp(startPos2, endPos2, 0.5f), prevFloorForward));
 		meshInfos[meshInfos.Count-1].SetMeshWidth(startPos2, endPos2);
-		mm2.MakeMesh(meshInfos, SingletonMonoBehaviour<EnvironmentManager>.Instance.AdditionalLineMat, false, 0.02f);
+		lineMaker.MakeMesh(meshInfos, SingletonMonoBehaviour<EnvironmentManager>.Instance.AdditionalLineMat, false, 0.02f);
 
 		// Offset back by lineDiff so the strip starts at the previous floor's edge.
-		line2.transform.position = floor + Vector3.up * 0.03f - prevFloorForward * lineDiff;
-		meshMakerList.Add(mm2);
+		lineTrans.transform.position = fillerPos + Vector3.up * 0.03f - prevFloorForward * lineDiff;
+		meshMakerList.Add(lineMaker);
 	}
 
-	protected override Dralavel.MapObject[] GetObstaclesOnRoad(){
+	protected override MapObject[] GetObstaclesOnRoad(){
 		var center = MyWorldPos;
 		float z = Mathf.Abs(endTurnaroundPoint.transform.position.z - startTurnaroundPoint.transform.position.z) * 0.5f;
 		// Depth adds half the turnaround span and lineDiff so obstacles on the joint are caught
