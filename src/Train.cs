@@ -37,7 +37,7 @@ public class Train : Obstacle {
 
     protected override void Stop (Transform opp) {
 		base.Stop(opp);
-        SingletonMonoBehaviour<SoundManager>.Instance.Stop(Dralavel.SoundType.SE, trainSound.name, id);
+        SingletonMonoBehaviour<SoundManager>.Instance.Stop(SoundType.SE, trainSound.name, id);
     }
 
     public override void OnCrashToPlayer(Transform playerTrans){
