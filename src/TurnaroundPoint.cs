@@ -111,14 +111,12 @@ public class TurnaroundPoint : MonoBehaviour
         // Rate goes from 0 at entry to 1 at the exit point.
         rate = 1 - Mathf.Clamp01(currentDistance / maxDistance);
 
-        Vector3 exitEuler = (exitPoint - playerPos).normalized;
+        Vector3 toExit = (exitPoint - playerPos).normalized;
 
-        Vector3 startBetween = Vector3.Lerp(playerTrans.forward, exitEuler, 0.6f);
+        Vector3 startBetween = Vector3.Lerp(playerTrans.forward, toExit, 0.6f);
         Vector3 exitBetween = Vector3.Lerp(startDirect, exitDirect, rate);
         // Blend weights the current heading toward the exit at 30% and the start-to-exit direction
         // interpolation at 70%.
-        Vector3 finalEuler = Vector3.Lerp(startBetween, exitBetween, 0.7f);
-
-        return finalEuler;
+        return Vector3.Lerp(startBetween, exitBetween, 0.7f);
     }
 }
