@@ -56,9 +56,9 @@ public class SpecialCarSkin : CarSkin
     /// Same walk as GetChildren but collects transforms that hold a ParticleSystem.
     /// </summary>
     private void GetParticleChildren(GameObject obj, ref List<Transform> allChildren){
-        Transform objTrans = obj.GetComponentInChildren<Transform>();
-        if(objTrans.childCount == 0)return;
-        foreach(Transform t in objTrans){
+        Transform parent = obj.GetComponentInChildren<Transform>();
+        if(parent.childCount == 0)return;
+        foreach(Transform t in parent){
             if(t.GetComponent<ParticleSystem>() != null){
                 allChildren.Add(t);
             }
