@@ -376,8 +376,8 @@ public abstract class BaseFloor : MapObject
 			points2.Add((prevLeft + myLeft) * 0.5f + Quaternion.Euler(0f, 90f, 0f) * (this.PrevFloor.Forward + this.Forward).normalized * this.roadWidth * 0.01f);
 			points2.Add(myLeft);
 		}
-		Transform meshMaker = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
-		MeshMaker maker = meshMaker.GetComponent<MeshMaker>();
+		Transform meshTrans = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.MeshMaker);
+		MeshMaker meshMaker = meshTrans.GetComponent<MeshMaker>();
 		int divisionCount = 10;
 		Vector3 forward = this.Forward;
 		List<MeshInfo> infos = new List<MeshInfo>();
@@ -401,8 +401,8 @@ public abstract class BaseFloor : MapObject
 			}
 			infos.Add(info);
 		}
-		maker.MakeMesh(infos, SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat, false, 0f);
-		meshMaker.transform.position = startPos;
+		meshMaker.MakeMesh(infos, SingletonMonoBehaviour<EnvironmentManager>.Instance.PlayerRoadMat, false, 0f);
+		meshTrans.transform.position = startPos;
 	}
 
 	protected float roadLength;//道の長さ
