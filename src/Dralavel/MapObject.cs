@@ -477,8 +477,8 @@ namespace Dralavel
         }
 
         /// <summary>
-        /// Compares only z. It is true when the player is between 3 behind and 50 ahead along z; x
-        /// and y are ignored.
+        /// Compares only z. It is true when the player is between 50 behind and 3 ahead of this
+        /// object along z; x and y are ignored.
         /// </summary>
         protected bool IsNearPlayer()
         {
